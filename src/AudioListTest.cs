@@ -24,7 +24,7 @@ public class AudioListTest : MonoBehaviour
 	private List<AudioTestResult> wordResults = new List<AudioTestResult>();
 	private List<AudioTestResult> sentenceResults = new List<AudioTestResult>();
 
-	private string bucketAddress = "https://storage.example/audio-bucket/Audio/";
+	[SerializeField] private string bucketAddress = "https://storage.example/audio-bucket/Audio/";
 	private string wordPrefix = "Pinyin/MP3/";
 	private string sentencePrefix = "Sentences/MP3/";
 	#endregion

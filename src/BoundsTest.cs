@@ -1,9 +1,7 @@
 using System.Linq;
-using Geometry;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Utilities;
 
 public class BoundsTest : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 {

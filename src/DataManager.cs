@@ -476,7 +476,7 @@ public class DataManager : MonoBehaviour {
 	
 	public static void EndSession(int sessID, Action callback) {
 		var info = new Dictionary<string, JSONValue>() {
-			{"sessid", new JSONNumberValue(sessID)}
+			{"sessID", new JSONNumberValue(sessID)}
 		};
 		var request = APIInterface.CreateRequest("session", "updateSessionEnd", info);
 		APIInterface.RequestRoutine(request, result => {

@@ -108,16 +108,13 @@ public class LessonSetup : MonoBehaviour {
 
             Refresh();
 
-            // Users for whom newUser is set keep the default count. UpdateLabels below overwrites
-            // these flags, though.
+            // Users for whom newUser is set keep the default count.
             bool notDefaultUser = !Controller.newUser;
             countUp.interactable = notDefaultUser;
             countDown.interactable = notDefaultUser;
 
             startButtonObject.SetActive(true);
             loadingObject.SetActive(false);
-
-            UpdateLabels();
         }
     }
 

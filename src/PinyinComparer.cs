@@ -224,12 +224,12 @@ public static class PinyinComparer
         {
             var currGroup = vowelGroups[i];
             int accentIndex = 0;
-            // The mark goes on the only vowel, or else the first a, first e or first u, or else
+            // The mark goes on the only vowel, or else the first a, first e or first o, or else
             // the last vowel. The other vowels in the run are written unmarked.
             if (currGroup.Count == 1) { accentIndex = 0; }
             else if (currGroup.Contains(0)) { accentIndex = currGroup.IndexOf(0); }
             else if (currGroup.Contains(1)) { accentIndex = currGroup.IndexOf(1); }			
-            else if (currGroup.Contains(4)) { accentIndex = currGroup.IndexOf(4); }			
+            else if (currGroup.Contains(3)) { accentIndex = currGroup.IndexOf(3); }			
             else { accentIndex = currGroup.Count - 1; }
 
             var sb = new StringBuilder();

@@ -277,6 +277,7 @@ public class SentenceTest : MonoBehaviour {
             int sentID = sentencesForWord [currWord][sOffset % sentencesForWord [currWord].Count].id;
 
             currSentence = DataManager.GetSentence (sentID);
+            Controller.currentUser.SentenceTested(currSentence);
 
             bool isSingleWord = questionIsSingle [currIndex];
 

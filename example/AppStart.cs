@@ -1,0 +1,251 @@
+// The start: does the host's part. It builds what Unity's scene file would hold (the core objects,
+// the tab toggles, the serialized data the flow reads) with addresses from the environment; the
+// engine's scene filling completes every other field.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class AppStart
+{
+	static string Setting(string name, string fallback)
+	{
+		string value = Environment.GetEnvironmentVariable(name);
+		return string.IsNullOrEmpty(value) ? fallback : value;
+	}
+
+	static string Api => Setting("API_ADDRESS", "http://127.0.0.1:8085/api");
+	static string Bucket => Setting("AUDIO_BUCKET_ADDRESS", "http://127.0.0.1:8085/bucket/");
+	static string Tts => Setting("TTS_ADDRESS", "http://127.0.0.1:8085/tts");
+
+	const string WordPrefix = "Pinyin/MP3/";
+	const string SentencePrefix = "Sentences/MP3/";
+	// A word of the server's seed data, for the diagnostic scenes that fetch one fixed file.
+	const string SampleKey = "ni3";
+
+	// Placement questions, one list a level: question, right answer, two wrong answers.
+	static readonly string[][][] Placement = {
+		new[] {
+			new[] { "What does 你好 mean?", "hello", "thank you", "goodbye" },
+			new[] { "What does 谢谢 mean?", "thank you", "sorry", "please" },
+			new[] { "What does 大 mean?", "big", "small", "many" },
+			new[] { "How do you say \"I\"?", "我", "你", "他" },
+		},
+		new[] {
+			new[] { "What does 已经 mean?", "already", "still", "again" },
+			new[] { "What does 因为 mean?", "because", "but", "although" },
+			new[] { "What does 准备 mean?", "to prepare", "to ask", "to wait" },
+			new[] { "How do you say \"beside\"?", "旁边", "后面", "里面" },
+		},
+	};
+
+	/// <summary>
+	/// Makes an object carrying T under parent; its fields are set while it is still inactive, so
+	/// they are in place before its Awake. It then gets the active state asked for.
+	/// </summary>
+	static T Make<T>(string name, Transform parent, bool active, params object[] fields) where T : Component
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		if (parent != null) {
+			go.transform.SetParent(parent, false);
+		}
+		T component = go.AddComponent<T>();
+		for (int i = 0; i < fields.Length; i += 2) {
+			SceneHelper.SetField(component, (string)fields[i], fields[i + 1]);
+		}
+		go.SetActive(active);
+		return component;
+	}
+
+	static Transform Child(string name, Transform parent)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		return go.transform;
+	}
+
+	/// <summary>
+	/// The core objects every scene has; returns the DataManager, a behaviour that is never
+	/// deactivated.
+	/// </summary>
+	static DataManager BuildCore()
+	{
+		var dataManager = Make<DataManager>("DataManager", null, true);
+		Make<APIInterface>("APIInterface", null, true, "address", Api);
+		// The loading texts sit under waitObject, so they show only while the wait screen does.
+		var blankTip = (Sprite)Activator.CreateInstance(typeof(Sprite), true);
+		var waitScreen = Make<WaitScreen>("WaitScreen", null, false, "tipSprites", new[] { blankTip });
+		Transform waitObject = Child("waitObject", waitScreen.transform);
+		SceneHelper.SetField(waitScreen, "waitObject", waitObject.gameObject);
+		foreach (string text in new[] { "loadText", "amountText" }) {
+			SceneHelper.SetField(waitScreen, text, Make<Text>(text, waitObject, true));
+		}
+		foreach (string image in new[] { "tipsImage", "loadImage" }) {
+			SceneHelper.SetField(waitScreen, image, Make<Image>(image, waitObject, true));
+		}
+		waitScreen.gameObject.SetActive(true);
+		Make<AudioStreamer>("AudioStreamer", null, true, "bucketAddress", Bucket, "wordPrefix", WordPrefix,
+			"sentencePrefix", SentencePrefix, "ttsAddress", Tts + "?hl=zh-cn");
+		Make<SoundEffects>("SoundEffects", null, true);
+		return dataManager;
+	}
+
+	public static void BuildMain()
+	{
+		DataManager dataManager = BuildCore();
+		var controller = Make<Controller>("Controller", null, false);
+		Transform root = controller.transform;
+		Transform main = Child("mainScreen", root);
+		SceneHelper.SetField(controller, "mainScreen", main.gameObject);
+
+		// The screens the tabs open, and the data each one's scene would hold.
+		var dashboard = Make<Dashboard>("Dashboard", main, false);
+		var graph = Make<Graph>("Graph", dashboard.transform, true);
+		SceneHelper.SetField(graph, "daysLabels", Texts("day", 7, graph.transform));
+		SceneHelper.SetField(graph, "divisionLabels", Texts("division", 4, graph.transform));
+		var learn = Make<LearnScreen>("LearnScreen", main, false);
+		var quiz = Make<QuickQuiz>("QuickQuiz", main, false);
+		var test = Make<SentenceTest>("SentenceTest", main, false);
+		Transform t = test.transform;
+		SceneHelper.SetField(test, "basicQuestions", new TestQuestion[] {
+			Question<BasicPinyinQuestion>(t), Question<BasicToneQuestion>(t), Question<BasicTranslationQuestion>(t) });
+		SceneHelper.SetField(test, "singleWordQuestions", new TestQuestion[] {
+			Question<MultiChoiceEnglishQuestion>(t), Question<MultichoiceChineseQuestion>(t), Question<TypePinyinQuestion>(t) });
+		SceneHelper.SetField(test, "multiWordQuestions", new TestQuestion[] {
+			Question<WrittenPinyinOrderQuestion>(t), Question<AudioPinyinOrderQuestion>(t) });
+		// Always active, so the sentence load it runs goes on while the test screen is closed.
+		SceneHelper.SetField(test, "dummy", dataManager);
+
+		var survey = Make<PostTrialSurvey>("PostTrialSurvey", main, false);
+		Transform s = survey.transform;
+		SceneHelper.SetField(survey, "questions", new SurveyQuestion[] {
+			Make<SurveyFirstLesson>("SurveyFirstLesson", s, false, "m_questionKey", "first_lesson"),
+			Make<SurveySessionLength>("SurveySessionLength", s, false, "m_questionKey", "session_length"),
+			Make<SurveyStudyFrequency>("SurveyStudyFrequency", s, false, "m_questionKey", "study_frequency"),
+			Make<SurveyWhyLearnChinese>("SurveyWhyLearnChinese", s, false, "m_questionKey", "why_learn_chinese"),
+			Make<SurveyImprovements>("SurveyImprovements", s, false, "m_questionKey", "improvements") });
+		Make<FirstTimeTest>("FirstTimeTest", root, false, "questions", PlacementQuestions());
+
+		// The tabs: the mobile ones that Controller uses, and the web ones that it hides.
+		Transform mobileTabs = Child("mobileTabs", root);
+		var tabs = new Toggle[4];
+		string[] tabNames = { "dashboardToggle", "learnToggleMob", "quizToggleMob", "testToggleMob" };
+		for (int i = 0; i < tabs.Length; i++) {
+			tabs[i] = Make<Toggle>(tabNames[i], mobileTabs, true);
+			SceneHelper.SetField(controller, tabNames[i], tabs[i]);
+		}
+		Tab(tabs, 0, on => { dashboard.gameObject.SetActive(on); dashboard.Open(on); });
+		Tab(tabs, 1, on => { learn.gameObject.SetActive(on); learn.Open(on); });
+		Tab(tabs, 2, on => { quiz.gameObject.SetActive(on); quiz.Open(on); });
+		Tab(tabs, 3, on => { test.gameObject.SetActive(on); test.Open(on); });
+		Transform webTabs = Child("webTabs", root);
+		foreach (string name in new[] { "learnToggleWeb", "quizToggleWeb", "testToggleWeb" }) {
+			SceneHelper.SetField(controller, name, Make<Toggle>(name, webTabs, true));
+		}
+		SceneHelper.SetField(controller, "mobileTabs", mobileTabs.gameObject);
+		SceneHelper.SetField(controller, "webTabs", webTabs.gameObject);
+		controller.gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// A tab turned on turns the others off (a toggle group), then opens its screen; turned off, it
+	/// closes it.
+	/// </summary>
+	static void Tab(Toggle[] tabs, int index, Action<bool> open)
+	{
+		tabs[index].onValueChanged.AddListener(on => {
+			if (on) {
+				foreach (Toggle other in tabs) {
+					if (other != tabs[index]) {
+						other.isOn = false;
+					}
+				}
+			}
+			open(on);
+		});
+	}
+
+	static Text[] Texts(string name, int count, Transform parent)
+	{
+		var texts = new Text[count];
+		for (int i = 0; i < count; i++) {
+			texts[i] = Make<Text>(name, parent, true);
+		}
+		return texts;
+	}
+
+	/// <summary>
+	/// One question screen with its own sentence displays, one per script it shows.
+	/// </summary>
+	static TestQuestion Question<T>(Transform parent) where T : TestQuestion
+	{
+		var type = new[] { SentenceDisplay.SentenceType.chinese, SentenceDisplay.SentenceType.pinyin,
+			SentenceDisplay.SentenceType.english, SentenceDisplay.SentenceType.pinyin };
+		string[] names = { "chineseDisplay", "pinyinDisplayA", "englishDisplay", "pinyinDisplay" };
+		T question = Make<T>(typeof(T).Name, parent, false);
+		for (int i = 0; i < names.Length; i++) {
+			SceneHelper.SetField(question, names[i], Make<SentenceDisplay>(names[i], question.transform, true, "type", type[i]));
+		}
+		return question;
+	}
+
+	/// <summary>
+	/// FirstTimeTest's own serialized classes are private, so they are built by reflection.
+	/// </summary>
+	static Array PlacementQuestions()
+	{
+		Type questionType = typeof(FirstTimeTest).GetNestedType("FTQuestion", BindingFlags.NonPublic);
+		Type levelType = typeof(FirstTimeTest).GetNestedType("FTQuestionArray", BindingFlags.NonPublic);
+		Array levels = Array.CreateInstance(levelType, Placement.Length);
+		for (int l = 0; l < Placement.Length; l++) {
+			Array questions = Array.CreateInstance(questionType, Placement[l].Length);
+			for (int q = 0; q < questions.Length; q++) {
+				object question = Activator.CreateInstance(questionType, true);
+				string[] text = Placement[l][q];
+				SceneHelper.SetField(question, "_question", text[0]);
+				SceneHelper.SetField(question, "_correctAnswer", text[1]);
+				SceneHelper.SetField(question, "_incorrectAnswerA", text[2]);
+				SceneHelper.SetField(question, "_incorrectAnswerB", text[3]);
+				questions.SetValue(question, q);
+			}
+			object level = Activator.CreateInstance(levelType, true);
+			SceneHelper.SetField(level, "questions", questions);
+			levels.SetValue(level, l);
+		}
+		return levels;
+	}
+
+	public static void BuildDiagnostic(string typeName)
+	{
+		BuildCore();
+		Type type = typeof(DataManager).Assembly.GetType(typeName);
+		if (type == null || !typeof(MonoBehaviour).IsAssignableFrom(type)) {
+			throw new ArgumentException("No behaviour named " + typeName);
+		}
+		var go = new GameObject(typeName);
+		go.SetActive(false);
+		Component behaviour = go.AddComponent(type);
+		string sample = Bucket + WordPrefix + SampleKey;
+		switch (typeName) {
+			case "AudioListTest":
+				SceneHelper.SetField(behaviour, "bucketAddress", Bucket);
+				break;
+			case "AudioAccentTest":
+				SceneHelper.SetField(behaviour, "bucketAddress", Bucket + WordPrefix);
+				SceneHelper.SetField(behaviour, "ttsAddress", Tts + "?key=none");
+				break;
+			case "AudioFromS3Test":
+				SceneHelper.SetField(behaviour, "address", sample + ".mp3");
+				break;
+			case "AudioSourceTest":
+				foreach (string source in new[] { "aws", "sg" }) {
+					SceneHelper.SetField(behaviour, source + "mp3", sample + ".mp3");
+					SceneHelper.SetField(behaviour, source + "ogg", sample + ".ogg");
+					SceneHelper.SetField(behaviour, source + "wav", sample + ".wav");
+				}
+				break;
+		}
+		go.SetActive(true);
+	}
+}
