@@ -14,7 +14,7 @@ namespace UnityEngine
 		public static void LogException(Exception exception)
 		{
 			string condition = exception.GetType().Name + ": " + exception.Message;
-			Console.Out.WriteLine("Exception: " + condition);
+			Console.Out.WriteLine("Exception: " + condition + Environment.NewLine + exception.StackTrace);
 			Application.RaiseLog(condition, exception.StackTrace ?? "", LogType.Exception);
 		}
 

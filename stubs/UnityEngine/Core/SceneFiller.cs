@@ -49,7 +49,10 @@ namespace UnityEngine
 			{
 				Component existing = World.FindComponents(type, true).FirstOrDefault();
 				if (!(existing is null) || type.IsAbstract) return existing;
-				return NewChild(owner, name, false).AddComponent(type);
+				// A scene object comes with its own references set, even before it first wakes.
+				Component made = NewChild(owner, name, false).AddComponent(type);
+				if (made is Behaviour behaviour) Fill(behaviour);
+				return made;
 			}
 			if (type == typeof(GameObject)) return NewChild(owner, name, true);
 			if (typeof(Transform).IsAssignableFrom(type)) return NewChild(owner, name, true).transform;
