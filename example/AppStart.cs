@@ -20,8 +20,8 @@ public static class AppStart
 
 	const string WordPrefix = "Pinyin/MP3/";
 	const string SentencePrefix = "Sentences/MP3/";
-	// A word of the server's seed data, for the diagnostic scenes that fetch one fixed file.
-	const string SampleKey = "ni3";
+	// A word's pinyin in the server's seed data (the bucket's keys), for the diagnostic scenes that fetch one fixed file.
+	const string SampleKey = "nǐ";
 
 	// Placement questions, one list a level: question, right answer, two wrong answers.
 	static readonly string[][][] Placement = {
@@ -73,10 +73,11 @@ public static class AppStart
 	{
 		var dataManager = Make<DataManager>("DataManager", null, true);
 		Make<APIInterface>("APIInterface", null, true, "address", Api);
-		// The loading texts sit under waitObject, so they show only while the wait screen does.
+		// The loading texts sit under waitObject, so they show only while something waits with a screen.
 		var blankTip = (Sprite)Activator.CreateInstance(typeof(Sprite), true);
 		var waitScreen = Make<WaitScreen>("WaitScreen", null, false, "tipSprites", new[] { blankTip });
 		Transform waitObject = Child("waitObject", waitScreen.transform);
+		waitObject.gameObject.SetActive(false);
 		SceneHelper.SetField(waitScreen, "waitObject", waitObject.gameObject);
 		foreach (string text in new[] { "loadText", "amountText" }) {
 			SceneHelper.SetField(waitScreen, text, Make<Text>(text, waitObject, true));
@@ -104,10 +105,25 @@ public static class AppStart
 		var graph = Make<Graph>("Graph", dashboard.transform, true);
 		SceneHelper.SetField(graph, "daysLabels", Texts("day", 7, graph.transform));
 		SceneHelper.SetField(graph, "divisionLabels", Texts("division", 4, graph.transform));
+		// The dashboard's other widgets, shown with it.
+		Make<LevelProgress>("LevelProgress", dashboard.transform, true);
+		Make<Revision>("Revision", dashboard.transform, true);
+		Make<ProgressBar>("ProgressBar", dashboard.transform, true);
+		// The screens' shared player of word and sentence clips, always active like its source.
+		Make<AudioManager>("AudioManager", main, true);
 		var learn = Make<LearnScreen>("LearnScreen", main, false);
+		Lesson(learn.transform);
 		var quiz = Make<QuickQuiz>("QuickQuiz", main, false);
+		// Its three rows of blocks, each copying its own block.
+		foreach (string name in new[] { "upcoming", "known", "unknown" }) {
+			var row = Make<Duplicator>(name, quiz.transform, true);
+			SceneHelper.SetField(row, "template", Child("block", row.transform).gameObject);
+			SceneHelper.SetField(quiz, name, row);
+		}
 		var test = Make<SentenceTest>("SentenceTest", main, false);
-		Transform t = test.transform;
+		// The question screens sit in the test's view, which the results replace.
+		Transform t = Child("test", test.transform);
+		SceneHelper.SetField(test, "test", t.gameObject);
 		SceneHelper.SetField(test, "basicQuestions", new TestQuestion[] {
 			Question<BasicPinyinQuestion>(t), Question<BasicToneQuestion>(t), Question<BasicTranslationQuestion>(t) });
 		SceneHelper.SetField(test, "singleWordQuestions", new TestQuestion[] {
@@ -117,10 +133,15 @@ public static class AppStart
 		// Always active, so the sentence load it runs goes on while the test screen is closed.
 		SceneHelper.SetField(test, "dummy", dataManager);
 
+		// The level-complete popup shows over the dashboard that the lesson's end opens.
+		Make<LevelComplete>("LevelComplete", main, false);
 		var survey = Make<PostTrialSurvey>("PostTrialSurvey", main, false);
 		Transform s = survey.transform;
+		var firstLesson = Make<SurveyFirstLesson>("SurveyFirstLesson", s, false, "m_questionKey", "first_lesson");
+		// The first question rates the first lesson from 1 to 10.
+		SceneHelper.SetField(firstLesson, "rating", Make<Slider>("rating", firstLesson.transform, true, "m_MinValue", 1f, "m_MaxValue", 10f, "m_WholeNumbers", true));
 		SceneHelper.SetField(survey, "questions", new SurveyQuestion[] {
-			Make<SurveyFirstLesson>("SurveyFirstLesson", s, false, "m_questionKey", "first_lesson"),
+			firstLesson,
 			Make<SurveySessionLength>("SurveySessionLength", s, false, "m_questionKey", "session_length"),
 			Make<SurveyStudyFrequency>("SurveyStudyFrequency", s, false, "m_questionKey", "study_frequency"),
 			Make<SurveyWhyLearnChinese>("SurveyWhyLearnChinese", s, false, "m_questionKey", "why_learn_chinese"),
@@ -146,6 +167,36 @@ public static class AppStart
 		SceneHelper.SetField(controller, "mobileTabs", mobileTabs.gameObject);
 		SceneHelper.SetField(controller, "webTabs", webTabs.gameObject);
 		controller.gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// The lesson screen as its scene holds it: the grid lays the cards out in rows, holds the
+	/// shuffle's spacers and carries the rectangle selection; the card template has a CanvasGroup, a
+	/// LayoutElement and its selection trim.
+	/// </summary>
+	static void Lesson(Transform learn)
+	{
+		var lesson = Make<LessonScreen>("lessonScreen", learn, false);
+		var grid = Make<OverflowLayoutGroup>("cardParent", lesson.transform, true);
+		((RectTransform)grid.transform).sizeDelta = new Vector2(560, 400);
+		SceneHelper.SetField(lesson, "cardParent", grid.transform);
+		SceneHelper.SetField(lesson, "rectSelect", grid.gameObject.AddComponent<RectSelect>());
+		foreach (string spacer in new[] { "spacerA", "spacerB" }) {
+			Transform t = Child(spacer, grid.transform);
+			t.gameObject.SetActive(false);
+			SceneHelper.SetField(lesson, spacer, t.gameObject);
+		}
+		Make<WordInfo>("wordInfo", lesson.transform, false);
+		var card = Make<Card>("cardPrefab", lesson.transform, false);
+		card.gameObject.AddComponent<CanvasGroup>();
+		card.gameObject.AddComponent<LayoutElement>();
+		SceneHelper.SetField(card, "trims", new[] { Child("trim", card.transform).gameObject });
+		SceneHelper.SetField(lesson, "cardPrefab", card);
+		// The pile and the hints to go to the quiz and the test are shown with the screen.
+		SceneHelper.SetField(lesson, "pile", Make<CardPile>("pile", lesson.transform, true));
+		foreach (string flash in new[] { "quizFlash", "testFlash" }) {
+			SceneHelper.SetField(lesson, flash, Make<FlashingShadow>(flash, lesson.transform, true));
+		}
 	}
 
 	/// <summary>
@@ -186,6 +237,13 @@ public static class AppStart
 		T question = Make<T>(typeof(T).Name, parent, false);
 		for (int i = 0; i < names.Length; i++) {
 			SceneHelper.SetField(question, names[i], Make<SentenceDisplay>(names[i], question.transform, true, "type", type[i]));
+		}
+		// An ordering question has its own word ordering, whose word template calls back to it.
+		if (typeof(T) == typeof(WrittenPinyinOrderQuestion) || typeof(T) == typeof(AudioPinyinOrderQuestion)) {
+			var ordering = Make<WordOrdering>("wordOrdering", question.transform, false);
+			SceneHelper.SetField(ordering, "wordPrefab", Make<WOWord>("wordPrefab", ordering.transform, false, "ordering", ordering));
+			ordering.gameObject.SetActive(true);
+			SceneHelper.SetField(question, "wordOrdering", ordering);
 		}
 		return question;
 	}

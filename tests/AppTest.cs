@@ -18,6 +18,12 @@ public abstract class AppTest : IDisposable
 	protected AppTest()
 	{
 		Player.Reset();
+		// The app's static state outlives the scene; a new page load starts without it.
+		ChiLibrary.Network.WebLink.SetUID(-1);
+		typeof(Controller).GetProperty("currentUser").SetValue(null, null);
+		typeof(Controller).GetProperty("currentSession").SetValue(null, null);
+		typeof(LessonScreen).GetProperty("lessonInProgress").SetValue(null, false);
+		LessonScreen.selectedCards.Clear();
 		server = ApiServer.Start(0);
 		dataPath = Path.Combine(Path.GetTempPath(), "app-test-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);

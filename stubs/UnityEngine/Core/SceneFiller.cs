@@ -48,8 +48,9 @@ namespace UnityEngine
 			if (component && !IsEngine(type))
 			{
 				Component existing = World.FindComponents(type, true).FirstOrDefault();
-				if (!(existing is null) || type.IsAbstract) return existing;
 				// A scene object comes with its own references set, even before it first wakes.
+				if (existing is Behaviour found) Fill(found);
+				if (!(existing is null) || type.IsAbstract) return existing;
 				Component made = NewChild(owner, name, false).AddComponent(type);
 				if (made is Behaviour behaviour) Fill(behaviour);
 				return made;
