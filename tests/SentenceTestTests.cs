@@ -12,9 +12,7 @@ public class SentenceTestTests : AppTest
 
 	public SentenceTestTests()
 	{
-		// The app's static lesson state outlives a test's scene; a lesson left in it would be ended by the next scene's Controller.
-		typeof(Controller).GetProperty("currentSession").SetValue(null, null);
-		typeof(LessonScreen).GetProperty("lessonInProgress").SetValue(null, false);
+		UnityEngine.Random.InitState(7);
 	}
 
 	SentenceTest Test => Get<SentenceTest>();
@@ -88,7 +86,6 @@ public class SentenceTestTests : AppTest
 		while (Test.testRunning) {
 			TestQuestion q = Current;
 			asked.Add((q.GetType(), Field<Sentence>(q, "sentence").id));
-			Console.WriteLine("Q " + Field<int>(Test, "currIndex") + " " + q.GetType().Name + " w" + Field<Word>(q, "word").id + " s" + Field<Sentence>(q, "sentence").id + " r" + Round + " " + right(Field<Word>(q, "word").id, Round));
 			Answer(right(Field<Word>(q, "word").id, Round));
 		}
 		return asked;

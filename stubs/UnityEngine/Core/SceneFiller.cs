@@ -25,7 +25,7 @@ namespace UnityEngine
 					// Unity's serializer creates every serialized object of a [Serializable] class, such as a UnityEvent.
 					if (!typeof(Object).IsAssignableFrom(f.FieldType))
 					{
-						if (f.FieldType.IsClass && !f.FieldType.IsAbstract && f.FieldType.IsSerializable && f.FieldType != typeof(string) && !f.FieldType.IsArray && !f.FieldType.IsGenericType)
+						if (f.FieldType.IsClass && !f.FieldType.IsAbstract && (f.FieldType.Attributes & TypeAttributes.Serializable) != 0 && f.FieldType != typeof(string) && !f.FieldType.IsArray && !f.FieldType.IsGenericType)
 							f.SetValue(owner, Activator.CreateInstance(f.FieldType, true));
 						continue;
 					}
