@@ -17,6 +17,8 @@ public static class AppStart
 	static string Api => Setting("API_ADDRESS", "http://127.0.0.1:8085/api");
 	static string Bucket => Setting("AUDIO_BUCKET_ADDRESS", "http://127.0.0.1:8085/bucket/");
 	static string Tts => Setting("TTS_ADDRESS", "http://127.0.0.1:8085/tts");
+	// The web site that hosts the app; its pages are the links the app opens.
+	static string Site => Setting("SITE_ADDRESS", "http://127.0.0.1:8085/site/");
 
 	const string WordPrefix = "Pinyin/MP3/";
 	const string SentencePrefix = "Sentences/MP3/";
