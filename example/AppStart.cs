@@ -4,7 +4,9 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 
 public static class AppStart
 {
@@ -60,11 +62,20 @@ public static class AppStart
 		return component;
 	}
 
-	static Transform Child(string name, Transform parent)
+	static Transform Child(string name, Transform parent, bool active = true)
 	{
 		var go = new GameObject(name);
 		go.transform.SetParent(parent, false);
+		go.SetActive(active);
 		return go.transform;
+	}
+
+	/// <summary>A button whose onClick the scene joins to a method, so a copy calls its own.</summary>
+	static Button Button(string name, Transform parent, bool active, UnityAction call)
+	{
+		Button button = Make<Button>(name, parent, active);
+		SceneHelper.Join(button.onClick, call);
+		return button;
 	}
 
 	/// <summary>
@@ -101,21 +112,30 @@ public static class AppStart
 		Transform root = controller.transform;
 		Transform main = Child("mainScreen", root);
 		SceneHelper.SetField(controller, "mainScreen", main.gameObject);
+		// The wait screen's lock covers the app's controls.
+		SceneHelper.Set<WaitScreen>("group", controller.gameObject.AddComponent<CanvasGroup>());
 
 		// The screens the tabs open, and the data each one's scene would hold.
 		var dashboard = Make<Dashboard>("Dashboard", main, false);
-		var graph = Make<Graph>("Graph", dashboard.transform, true);
+		var graph = Make<Graph>("Graph", dashboard.transform, true, "learnPointRad", 6f, "learnLineWid", 3f, "sizePointRad", 4f, "sizeLineWid", 2f,
+			"learntPointCol", new Color(0.1f, 0.5f, 0.9f), "learnLineCol", new Color(0.4f, 0.7f, 1f), "sizePointCol", new Color(1f, 0.76f, 0.1f), "sizeLineCol", new Color(1f, 0.88f, 0.5f));
 		SceneHelper.SetField(graph, "daysLabels", Texts("day", 7, graph.transform));
 		SceneHelper.SetField(graph, "divisionLabels", Texts("division", 4, graph.transform));
 		// The dashboard's other widgets, shown with it.
-		Make<LevelProgress>("LevelProgress", dashboard.transform, true);
-		Make<Revision>("Revision", dashboard.transform, true);
+		Levels(dashboard.transform);
+		// The revision badge holds its counter, so hiding the badge hides the count.
+		var revision = Make<Revision>("Revision", dashboard.transform, true);
+		Transform badge = Child("notificationObject", revision.transform);
+		SceneHelper.SetField(revision, "notificationObject", badge.gameObject);
+		SceneHelper.SetField(revision, "revisionNotificationCounter", Make<Text>("revisionNotificationCounter", badge, true));
 		Make<ProgressBar>("ProgressBar", dashboard.transform, true);
 		// The screens' shared player of word and sentence clips, always active like its source.
 		Make<AudioManager>("AudioManager", main, true);
 		var learn = Make<LearnScreen>("LearnScreen", main, false);
+		Make<LessonSetup>("lessonSetup", learn.transform, false, "homePageLink", Site, "purchasePlansLink", Site + "plans");
 		Lesson(learn.transform);
 		var quiz = Make<QuickQuiz>("QuickQuiz", main, false);
+		SceneHelper.SetField(quiz, "progress", Make<Progress>("progress", quiz.transform, false));
 		// Its three rows of blocks, each copying its own block.
 		foreach (string name in new[] { "upcoming", "known", "unknown" }) {
 			var row = Make<Duplicator>(name, quiz.transform, true);
@@ -126,6 +146,9 @@ public static class AppStart
 		// The question screens sit in the test's view, which the results replace.
 		Transform t = Child("test", test.transform);
 		SceneHelper.SetField(test, "test", t.gameObject);
+		SceneHelper.SetField(test, "progress", Make<Progress>("progress", t, true));
+		SceneHelper.SetField(test, "couponLink", Site + "coupon");
+		SceneHelper.SetField(test, "resourcesLink", Site + "resources");
 		SceneHelper.SetField(test, "basicQuestions", new TestQuestion[] {
 			Question<BasicPinyinQuestion>(t), Question<BasicToneQuestion>(t), Question<BasicTranslationQuestion>(t) });
 		SceneHelper.SetField(test, "singleWordQuestions", new TestQuestion[] {
@@ -178,7 +201,7 @@ public static class AppStart
 	/// </summary>
 	static void Lesson(Transform learn)
 	{
-		var lesson = Make<LessonScreen>("lessonScreen", learn, false);
+		var lesson = Make<LessonScreen>("lessonScreen", learn, false, "introGuideAddress", Site + "intro-guide");
 		var grid = Make<OverflowLayoutGroup>("cardParent", lesson.transform, true);
 		((RectTransform)grid.transform).sizeDelta = new Vector2(560, 400);
 		SceneHelper.SetField(lesson, "cardParent", grid.transform);
@@ -193,12 +216,47 @@ public static class AppStart
 		card.gameObject.AddComponent<CanvasGroup>();
 		card.gameObject.AddComponent<LayoutElement>();
 		SceneHelper.SetField(card, "trims", new[] { Child("trim", card.transform).gameObject });
+		SceneHelper.SetField(card, "infoButton", (RectTransform)Button("infoButton", card.transform, true, card.Info).transform);
 		SceneHelper.SetField(lesson, "cardPrefab", card);
 		// The pile and the hints to go to the quiz and the test are shown with the screen.
 		SceneHelper.SetField(lesson, "pile", Make<CardPile>("pile", lesson.transform, true));
 		foreach (string flash in new[] { "quizFlash", "testFlash" }) {
 			SceneHelper.SetField(lesson, flash, Make<FlashingShadow>(flash, lesson.transform, true));
 		}
+		// The go-to-sentences popup stays active; Open shows its body.
+		var popup = Make<GoToSentencesPopup>("popup", lesson.transform, true);
+		SceneHelper.SetField(popup, "body", Child("body", popup.transform, false).gameObject);
+		SceneHelper.SetField(lesson, "popup", popup);
+	}
+
+	/// <summary>
+	/// The level cards in the mobile layout: one page of the scroll snap a card, a nav dot a card,
+	/// one ConfirmSkip to ask before a skip. The card template is LevelProgress.prefab: its buttons
+	/// call its own SetDisplay, and they and the coming-soon sign start hidden until Init picks one.
+	/// </summary>
+	static void Levels(Transform dashboard)
+	{
+		Make<ConfirmSkip>("ConfirmSkip", dashboard, false);
+		var levels = Make<LevelProgress>("LevelProgress", dashboard, false, "snapEnabled", true);
+		var snap = Make<HorizontalScrollSnap>("horizontalScrollSnap", levels.transform, true);
+		var card = Make<SetDisplay>("levelCard", levels.transform, false, "openOnSnap", true);
+		SceneHelper.SetField(card, "comingSoonObject", Child("comingSoonObject", card.transform, false).gameObject);
+		SceneHelper.SetField(card, "newLevelPopup", Child("newLevelPopup", card.transform, false).gameObject);
+		SceneHelper.SetField(card, "beginButton", Button("beginButton", card.transform, false, card.BeginLevel));
+		SceneHelper.SetField(card, "continueButton", Button("continueButton", card.transform, false, card.BeginLevel));
+		SceneHelper.SetField(card, "skipButton", Button("skipButton", card.transform, false, card.SkipToLevel));
+		var detailToggle = Make<Toggle>("detailToggle", card.transform, true);
+		SceneHelper.Join(detailToggle.onValueChanged, card.ToggleDisplay);
+		SceneHelper.SetField(card, "detailToggle", detailToggle);
+		var dot = Make<NavDot>("navDot", levels.transform, false, "fillSpeed", 4f, "horizontalScrollSnap", snap);
+		SceneHelper.SetField(dot, "fillTransform", Child("fill", dot.transform));
+		SceneHelper.Join(dot.gameObject.AddComponent<Button>().onClick, dot.Open);
+		SceneHelper.SetField(levels, "prefab", card);
+		SceneHelper.SetField(levels, "parent", snap.transform);
+		SceneHelper.SetField(levels, "horizontalScrollSnap", snap);
+		SceneHelper.SetField(levels, "navDot", dot);
+		SceneHelper.SetField(levels, "navParent", Child("navParent", levels.transform));
+		levels.gameObject.SetActive(true);
 	}
 
 	/// <summary>
@@ -243,7 +301,8 @@ public static class AppStart
 		// An ordering question has its own word ordering, whose word template calls back to it.
 		if (typeof(T) == typeof(WrittenPinyinOrderQuestion) || typeof(T) == typeof(AudioPinyinOrderQuestion)) {
 			var ordering = Make<WordOrdering>("wordOrdering", question.transform, false);
-			SceneHelper.SetField(ordering, "wordPrefab", Make<WOWord>("wordPrefab", ordering.transform, false, "ordering", ordering));
+			// A dragged word floats in the question, above the rows it leaves.
+			SceneHelper.SetField(ordering, "wordPrefab", Make<WOWord>("wordPrefab", ordering.transform, false, "ordering", ordering, "floatingParent", question.transform));
 			ordering.gameObject.SetActive(true);
 			SceneHelper.SetField(question, "wordOrdering", ordering);
 		}

@@ -68,6 +68,7 @@ public class DashboardAndSetupTests : AppTest
 		Assert.Equal(2 * (6 + 7), shapes.Count);
 		var points = shapes.Where(s => s.kind == ShapeKind.Ellipse).Select(s => s.a.y).ToArray();
 		Assert.Equal(new[] { 0f, 0, 0, 0, 0, 0.1f, 0, 0, 0, 0, 0, 0.2f, 0.14f, 0 }, points, new FloatEq());
+		Assert.All(shapes, s => Assert.True(s.kind == ShapeKind.Ellipse ? s.b.x > 0 && s.color.a > 0 : s.stroke.thickness > 0 && s.stroke.color.a > 0));
 		Assert.Empty(errors);
 	}
 
@@ -77,19 +78,27 @@ public class DashboardAndSetupTests : AppTest
 		public int GetHashCode(float f) => 0;
 	}
 
-	/// <summary>Skipping to a locked level saves it on the server and the refreshed cards continue there.</summary>
+	/// <summary>The cards open on the user's level page; a nav dot opens its card, whose skip asks first, saves the level on the server and refreshes the cards; each card's button acts on its own level.</summary>
 	[Fact]
 	public void SkipToLevelSavesItAndRefreshesTheCards()
 	{
 		StartMain();
 		SignIn("learner", "learner123");
-		Cards()[2].SkipToLevel();
-		var skip = Field<ConfirmSkip>(Cards()[2], "skip");
-		Assert.True(skip.gameObject.activeSelf);
-		Assert.Equal("Skip to HSK Level 2?", Text(skip, "message"));
+		Run("call MobileHelpScreen.Close");
+		const string levels = "Controller/mainScreen/Dashboard/LevelProgress/";
+		string Card(int i) => levels + "horizontalScrollSnap/levelCard(Clone)[" + (i + 1) + "]/";
+		float[] Dots() => Field<List<NavDot>>(Get<LevelProgress>(), "navDots").Select(d => Field<Transform>(d, "fillTransform").localScale.x).ToArray();
+		string shown = Run("show");
+		Assert.Single(shown.Split('\n'), line => line.Contains("levelCard") && line.Contains(" Button "));
+		Assert.Contains(Card(1) + "continueButton Button", shown);
+		Assert.Equal(new[] { 0f, 1, 0, 0, 0, 0 }, Dots());
 
-		skip.Confirm();
-		Player.RunUntilIdle();
+		Run("click " + levels + "navParent/navDot(Clone)[3]");
+		Assert.Equal(new[] { 0f, 0, 1, 0, 0, 0 }, Dots());
+		Run("click " + Card(2) + "skipButton");
+		var skip = Get<ConfirmSkip>();
+		Assert.Contains("ConfirmSkip/message Text: Skip to HSK Level 2?", Run("show"));
+		Run("call ConfirmSkip.Confirm");
 
 		Assert.False(skip.gameObject.activeSelf);
 		Assert.Equal(2, (int)ServerUser(2)["default_level"]);
@@ -98,6 +107,8 @@ public class DashboardAndSetupTests : AppTest
 		AssertCard(cards[1], "Level One", "5", "2", "0", "16", "beginButton");
 		AssertCard(cards[2], "Level Two", "0", "0", "0", "15", "continueButton");
 		Assert.True(Obj(cards[2], "openButton").activeSelf);
+		Run("click " + levels + "navParent/navDot(Clone)[2]", "click " + Card(1) + "beginButton");
+		Assert.Contains("lessonSetup/header Text: HSK Level 1", Run("show"));
 		Assert.Empty(errors);
 	}
 
@@ -107,7 +118,7 @@ public class DashboardAndSetupTests : AppTest
 	{
 		StartMain();
 		SignIn("learner", "learner123");
-		var skip = Field<ConfirmSkip>(Cards()[2], "skip");
+		var skip = Get<ConfirmSkip>();
 		Cards()[2].SkipToLevel();
 		skip.Cancel();
 		Player.RunUntilIdle();
@@ -163,6 +174,7 @@ public class DashboardAndSetupTests : AppTest
 		if (shown) {
 			Assert.Equal(due.ToString(), Text(revision, "revisionWordsWaiting"));
 		}
+		Assert.Equal(shown, Run("show").Contains("revisionNotificationCounter"));
 	}
 
 	/// <summary>A level card's button opens its setup; starting makes the lesson on the server and opens its cards.</summary>

@@ -174,25 +174,6 @@ public class HelpAndUiTests : AppTest
 		}
 	}
 
-	/// <summary>A nav dot opens its own page, and its fill moves at fillSpeed and stops at 1 and 0.</summary>
-	[Fact]
-	public void NavDotOpensItsPageAndFills()
-	{
-		NavDot dot = Make<NavDot>("fillSpeed", 4f, "index", 2);
-		var snap = Field<HorizontalScrollSnap>(dot, "horizontalScrollSnap");
-		AddPages(snap, 3);
-		dot.Open();
-		Assert.Equal(2, snap.CurrentPage);
-		dot.SetOpen(true);
-		Player.Frame();
-		Assert.Equal(0.2f, Fill(dot), 3);
-		Player.RunUntilIdle();
-		Assert.Equal(1f, Fill(dot));
-		dot.SetOpen(false);
-		Player.RunUntilIdle();
-		Assert.Equal(0f, Fill(dot));
-	}
-
 	/// <summary>The help screen's tutorial opens its address in a new tab.</summary>
 	[Fact]
 	public void TutorialOpensInANewTab()
@@ -339,6 +320,24 @@ public class HelpAndUiTests : AppTest
 		Assert.True(group.interactable);
 		Assert.True(main.activeSelf);
 		Assert.Empty(errors);
+	}
+
+	/// <summary>While the first course-data load waits for the API, the wait screen's lock keeps the tabs from switching.</summary>
+	[Fact]
+	public void TabsLockedWhileTheFirstLoadWaits()
+	{
+		server.Stop();
+		StartMain();
+		Toggle quiz = Field<Toggle>(Get<Controller>(), "quizToggleMob");
+		Run("click Controller/mobileTabs/quizToggleMob");
+		Assert.False(quiz.isOn);
+		ApiServer again = ApiServer.Start(server.Port);
+		try {
+			Run("call APIInterface.RetryConnection", "click Controller/mobileTabs/quizToggleMob");
+			Assert.True(quiz.isOn);
+		} finally {
+			again.Stop();
+		}
 	}
 
 	/// <summary>Waits are counted by name; input unlocks only when every wait is removed; only a screened wait shows the screen.</summary>

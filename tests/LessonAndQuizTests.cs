@@ -79,8 +79,8 @@ public class LessonAndQuizTests : AppTest
 		Assert.Null(Field<AudioClip>(audio, "_c"));
 
 		Card le = cards.Single(c => c.word.chinese == "了");
-		le.Info();
-		var info = Field<WordInfo>(le, "info");
+		Run("click " + P(le) + "/infoButton");
+		var info = Get<WordInfo>();
 		Assert.True(info.gameObject.activeSelf);
 		Assert.Equal("了", Field<Text>(info, "word").text);
 		Assert.Equal("<i>le;</i>  (marks a completed action)", Field<Text>(info, "details").text);
@@ -238,9 +238,11 @@ public class LessonAndQuizTests : AppTest
 
 		RunTo(Field<float>(lesson, "timeToPopup") - 0.1f);
 		Assert.False(testFlash.enabled);
+		var popup = Field<GoToSentencesPopup>(lesson, "popup");
+		Assert.False(Field<GameObject>(popup, "body").activeInHierarchy);
 		RunTo(Field<float>(lesson, "timeToPopup") + 0.1f);
 		Assert.True(testFlash.enabled);
-		Assert.True(Field<GoToSentencesPopup>(lesson, "popup").hasBeenOpened);
+		Assert.True(popup.hasBeenOpened && Field<GameObject>(popup, "body").activeInHierarchy);
 
 		Run("call LessonScreen.EndLesson");
 		Assert.False(quizFlash.enabled || testFlash.enabled);

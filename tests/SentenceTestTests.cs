@@ -67,7 +67,10 @@ public class SentenceTestTests : AppTest
 			if (!right) {
 				tiles.Reverse();
 			}
-			foreach (WOWord w in tiles) {
+			// The first tile is dragged onto the first tray; the others are clicked into the next free ones.
+			WOTray first = Field<List<WOTray>>(Field<WordOrdering>(q, "wordOrdering"), "activeTrays")[0];
+			Run("drag " + Player.PathOf(tiles[0].gameObject) + " " + Player.PathOf(first.gameObject));
+			foreach (WOWord w in tiles.Skip(1)) {
 				Run("click " + Player.PathOf(w.gameObject));
 			}
 			Assert.True(Field<Button>(q, "submitButton").interactable);
@@ -86,6 +89,7 @@ public class SentenceTestTests : AppTest
 		while (Test.testRunning) {
 			TestQuestion q = Current;
 			asked.Add((q.GetType(), Field<Sentence>(q, "sentence").id));
+			Assert.Contains("SentenceTest/test/progress/countLabel Text: " + asked.Count, Run("show"));
 			Answer(right(Field<Word>(q, "word").id, Round));
 		}
 		return asked;

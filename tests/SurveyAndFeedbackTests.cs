@@ -19,7 +19,6 @@ public class SurveyAndFeedbackTests : AppTest
 		ServerUser(1)["has_completed_survey"] = completedSurvey;
 		StartMain();
 		SignIn("trial", "trial123");
-		SceneHelper.Set<LessonSetup>("homePageLink", "http://home.test/");
 		Run("call Dashboard.StartLesson 0");
 		Assert.True(Field<GameObject>(Get<LessonSetup>(), "trialExpiredPopup").activeInHierarchy);
 		TextWriter console = Console.Out;
@@ -69,7 +68,7 @@ public class SurveyAndFeedbackTests : AppTest
 	{
 		string printed = RejectExpiredTrial(1);
 
-		Assert.Contains("OpenAddress: http://home.test/", printed);
+		Assert.Contains("OpenAddress: http://127.0.0.1:8085/site/", printed);
 		Assert.False(Survey.gameObject.activeSelf);
 		Assert.Empty(errors);
 	}

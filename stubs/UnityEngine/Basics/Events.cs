@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Events (UnityAction, UnityEvent) (engine not available here).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -11,12 +12,14 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		internal readonly List<Delegate> listeners = new List<Delegate>();
+		// The listeners a scene or prefab sets: they stay through RemoveAllListeners, and a copy keeps them.
+		internal readonly List<Delegate> persistent = new List<Delegate>();
 
 		public void RemoveAllListeners() { listeners.Clear(); }
 
-		// Listeners run in the order added; one added or removed during Invoke takes effect next time.
-		// An exception in a listener propagates to the caller.
-		internal Delegate[] Snapshot() => listeners.ToArray();
+		// Listeners run in the order added, the scene's first; one added or removed during Invoke takes
+		// effect next time. An exception in a listener propagates to the caller.
+		internal Delegate[] Snapshot() => persistent.Concat(listeners).ToArray();
 	}
 
 	[Serializable]

@@ -67,13 +67,17 @@ namespace UnityEngine
 			if (from is Behaviour b) ((Behaviour)to).isEnabled = b.isEnabled;
 		}
 
-		// Lists and arrays are copied with their elements remapped; events start with no listeners.
+		// Lists and arrays are copied with their elements remapped; events keep only the scene's listeners, pointed into the copy.
 		private static object Remap(object value, Dictionary<Object, Object> map)
 		{
 			switch (value)
 			{
 				case Object o: return map.TryGetValue(o, out Object clone) ? clone : o;
-				case UnityEventBase e: return Activator.CreateInstance(e.GetType(), true);
+				case UnityEventBase e:
+					var events = (UnityEventBase)Activator.CreateInstance(e.GetType(), true);
+					foreach (Delegate d in e.persistent)
+						events.persistent.Add(Delegate.CreateDelegate(d.GetType(), Remap(d.Target, map), d.Method));
+					return events;
 				case Array a when a.Rank == 1:
 					var array = (Array)a.Clone();
 					for (int i = 0; i < array.Length; i++) array.SetValue(Remap(a.GetValue(i), map), i);

@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -14,6 +15,10 @@ namespace UnityEngine
 			=> World.FindComponents(type, true).FirstOrDefault() ?? new GameObject(type.Name).AddComponent(type);
 
 		public static void Set<T>(string field, object value) where T : Component => SetField(Instance<T>(), field, value);
+
+		// Joins a listener as the scene or prefab would: a method of a scene object, kept by copies.
+		public static void Join(UnityEvent target, UnityAction call) => target.persistent.Add(call);
+		public static void Join<T0>(UnityEvent<T0> target, UnityAction<T0> call) => target.persistent.Add(call);
 
 		public static void SetField(object target, string field, object value) => FieldOf(target.GetType(), field).SetValue(target, value);
 
