@@ -4,7 +4,9 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 
 public static class AppStart
 {
@@ -76,8 +78,7 @@ public static class AppStart
 		var dataManager = Make<DataManager>("DataManager", null, true);
 		Make<APIInterface>("APIInterface", null, true, "address", Api);
 		// The loading texts sit under waitObject, so they show only while something waits with a screen.
-		var blankTip = (Sprite)Activator.CreateInstance(typeof(Sprite), true);
-		var waitScreen = Make<WaitScreen>("WaitScreen", null, false, "tipSprites", new[] { blankTip });
+		var waitScreen = Make<WaitScreen>("WaitScreen", null, false, "tipSprites", Blanks(1));
 		Transform waitObject = Child("waitObject", waitScreen.transform);
 		waitObject.gameObject.SetActive(false);
 		SceneHelper.SetField(waitScreen, "waitObject", waitObject.gameObject);
@@ -149,6 +150,7 @@ public static class AppStart
 			Make<SurveyWhyLearnChinese>("SurveyWhyLearnChinese", s, false, "m_questionKey", "why_learn_chinese"),
 			Make<SurveyImprovements>("SurveyImprovements", s, false, "m_questionKey", "improvements") });
 		Make<FirstTimeTest>("FirstTimeTest", root, false, "questions", PlacementQuestions());
+		Help(root);
 
 		// The tabs: the mobile ones that Controller uses, and the web ones that it hides.
 		Transform mobileTabs = Child("mobileTabs", root);
@@ -202,6 +204,60 @@ public static class AppStart
 	}
 
 	/// <summary>
+	/// The help screens as the scene holds them, with blank pages and slides for the missing art. The
+	/// mobile one (that sign-in opens) has a slide set of pages side by side for each of its full and
+	/// intro guides, two pages a section, with a dot a section; the intro screen has four sets of
+	/// slides, each stepped by its own buttons; the loading overlay shows a slideshow. The filling
+	/// makes the index page, the header and each dot's fill.
+	/// </summary>
+	static void Help(Transform root)
+	{
+		var help = Make<MobileHelpScreen>("MobileHelpScreen", root, false, "dashCol", new Color(0.2f, 0.5f, 0.8f),
+			"learnCol", new Color(0.2f, 0.7f, 0.4f), "quizCol", new Color(0.9f, 0.5f, 0.1f), "sentCol", new Color(0.6f, 0.3f, 0.7f));
+		Transform h = help.transform;
+		Button back = Make<Button>("backButton", h, true);
+		back.onClick.AddListener(help.Close);
+		SceneHelper.SetField(help, "backButton", back.gameObject);
+		Transform loading = Child("loadingObj", h);
+		SceneHelper.SetField(help, "loadingObj", loading.gameObject);
+		Make<Slideshow>("Slideshow", loading, true, "slides", Blanks(3), "playRate", 1f);
+		string[] sections = { "Dash", "Learn", "Quiz", "Sent" };
+		foreach (string set in new[] { "full", "intro" }) {
+			Transform slides = Child(set + "SlidesObject", h);
+			SceneHelper.SetField(help, set + "SlidesObject", slides.gameObject);
+			var snap = Make<HorizontalScrollSnap>("scrollSnap", slides, true);
+			for (int i = 0; i < 2 * sections.Length; i++) {
+				Child("page", snap.transform).localPosition = new Vector3(100 * i, 0, 0);
+			}
+			snap.OnSelectionPageChangedEvent.AddListener(set == "full" ? (UnityAction<int>)help.FullIndexChanged : help.IntroIndexChanged);
+			SceneHelper.SetField(help, set + "ScrollSnap", snap);
+			for (int i = 0; i < sections.Length; i++) {
+				SceneHelper.SetField(help, set + sections[i] + "Dot", Make<MobileHelpDot>(sections[i] + "Dot", slides, true, "fillSpeed", 4f));
+				if (i > 0) {
+					SceneHelper.SetField(help, set + sections[i] + "Index", 2 * i);
+				}
+			}
+			// The hint to swipe the intro sways until its page first changes.
+			if (set == "intro") {
+				SceneHelper.SetField(help, "introShake", Make<Shake>("swipeHint", slides, true, "axis", new Vector3(-1, 0, 0), "speed", 1f, "magnitude", 20f));
+			}
+		}
+
+		var intro = Make<IntroScreen>("IntroScreen", root, false);
+		foreach (string name in new[] { "dashboard", "learn", "quiz", "test" }) {
+			var slides = Make<InfoSlides>(name, intro.transform, false, "slides", Blanks(3));
+			foreach (string step in new[] { "prev", "next" }) {
+				Button button = Make<Button>(step, slides.transform, true);
+				button.onClick.AddListener(step == "prev" ? (UnityAction)slides.Prev : slides.Next);
+				SceneHelper.SetField(slides, step, button);
+			}
+			SceneHelper.SetField(intro, name, slides);
+		}
+		intro.gameObject.SetActive(true);
+		Make<HelpScreen>("HelpScreen", root, false, "address", Site + "tutorial");
+	}
+
+	/// <summary>
 	/// A tab turned on turns the others off (a toggle group), then opens its screen; turned off, it
 	/// closes it.
 	/// </summary>
@@ -217,6 +273,18 @@ public static class AppStart
 			}
 			open(on);
 		});
+	}
+
+	/// <summary>
+	/// Blank sprites in place of the missing art.
+	/// </summary>
+	static Sprite[] Blanks(int count)
+	{
+		var sprites = new Sprite[count];
+		for (int i = 0; i < count; i++) {
+			sprites[i] = (Sprite)Activator.CreateInstance(typeof(Sprite), true);
+		}
+		return sprites;
 	}
 
 	static Text[] Texts(string name, int count, Transform parent)

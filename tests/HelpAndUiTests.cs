@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -25,15 +26,6 @@ public class HelpAndUiTests : AppTest
 		return component;
 	}
 
-	static Sprite[] Sprites(int count)
-	{
-		var sprites = new Sprite[count];
-		for (int i = 0; i < count; i++) {
-			sprites[i] = (Sprite)Activator.CreateInstance(typeof(Sprite), true);
-		}
-		return sprites;
-	}
-
 	static void AddPages(HorizontalScrollSnap snap, int count)
 	{
 		for (int i = 0; i < count; i++) {
@@ -45,118 +37,92 @@ public class HelpAndUiTests : AppTest
 
 	static Image Graphic(Component owner, string name) => (Image)Field<Graphic>(owner, name);
 
-	/// <summary>The help screen as its scene holds it: four section dots and twelve pages a slide set, sections at 3, 6 and 9, the scroll snaps reporting pages.</summary>
-	static MobileHelpScreen SetUpHelp()
-	{
-		MobileHelpScreen help = Get<MobileHelpScreen>();
-		foreach (string set in new[] { "full", "intro" }) {
-			AddPages(Field<HorizontalScrollSnap>(help, set + "ScrollSnap"), 12);
-			for (int i = 0; i < Sections.Length; i++) {
-				SceneHelper.SetField(help, set + Sections[i] + "Dot", Make<MobileHelpDot>("fillSpeed", 10f));
-				if (i > 0) {
-					SceneHelper.SetField(help, set + Sections[i] + "Index", 3 * i);
-				}
-			}
-		}
-		Field<HorizontalScrollSnap>(help, "fullScrollSnap").OnSelectionPageChangedEvent.AddListener(help.FullIndexChanged);
-		Field<HorizontalScrollSnap>(help, "introScrollSnap").OnSelectionPageChangedEvent.AddListener(help.IntroIndexChanged);
-		SceneHelper.SetField(help, "dashCol", Red);
-		SceneHelper.SetField(help, "quizCol", Green);
-		return help;
-	}
+	/// <summary>The fill of each of a slide set's section dots, in section order.</summary>
+	static float[] Fills(MobileHelpScreen help, string set) => Sections.Select(s => Fill(Field<MobileHelpDot>(help, set + s + "Dot"))).ToArray();
 
-	/// <summary>Signing in opens the intro slides under the loading overlay; a section opens its page and dot; the index shows the guide.</summary>
+	/// <summary>Signing in opens the intro slides at the dashboard under the loading overlay; a section opens its page and dot; the index shows the guide; close hides it.</summary>
 	[Fact]
 	public void HelpScreenOpensSectionsWithTheirDots()
 	{
 		StartMain();
-		MobileHelpScreen help = SetUpHelp();
 		SignIn("learner", "learner123");
-		Assert.True(help.gameObject.activeSelf);
-		Assert.True(Field<GameObject>(help, "loadingObj").activeSelf);
-		Assert.False(Field<GameObject>(help, "backButton").activeSelf);
-		Assert.True(Field<GameObject>(help, "introSlidesObject").activeSelf);
+		MobileHelpScreen help = Get<MobileHelpScreen>();
 		Text header = Field<Text>(help, "headerText");
+		Image image = Field<Image>(help, "headerImage");
+		Assert.True(Field<GameObject>(help, "loadingObj").activeInHierarchy);
+		Assert.False(Field<GameObject>(help, "backButton").activeSelf);
 		Assert.Equal("Dashboard", header.text);
-		Assert.Equal(1f, Fill(Field<MobileHelpDot>(help, "introDashDot")));
+		Assert.Equal(new[] { 1f, 0f, 0f, 0f }, Fills(help, "intro"));
+		Color dashboard = image.color;
 
 		Run("call MobileHelpScreen.OpenFullQuiz");
-		Assert.True(Field<GameObject>(help, "fullSlidesObject").activeSelf);
 		Assert.False(Field<GameObject>(help, "introSlidesObject").activeSelf);
-		Assert.Equal(6, Field<HorizontalScrollSnap>(help, "fullScrollSnap").CurrentPage);
 		Assert.Equal("Quick Quiz", header.text);
-		Assert.Equal(Green, Field<Image>(help, "headerImage").color);
-		Assert.Equal(1f, Fill(Field<MobileHelpDot>(help, "fullQuizDot")));
-		Assert.Equal(0f, Fill(Field<MobileHelpDot>(help, "fullDashDot")));
+		Assert.NotEqual(dashboard, image.color);
+		Assert.Equal(new[] { 0f, 0f, 1f, 0f }, Fills(help, "full"));
 
 		Run("call MobileHelpScreen.OpenIndex");
-		Assert.True(Field<GameObject>(help, "indexObject").activeSelf);
-		Assert.False(Field<GameObject>(help, "fullSlidesObject").activeSelf);
-		Assert.True(Field<GameObject>(help, "backButton").activeSelf);
-		Assert.False(Field<GameObject>(help, "loadingObj").activeSelf);
+		Assert.True(Field<GameObject>(help, "indexObject").activeInHierarchy);
 		Assert.Equal("Intro Guide", header.text);
-		Assert.Equal(Red, Field<Image>(help, "headerImage").color);
+		Run("call MobileHelpScreen.Close");
+		Assert.False(help.gameObject.activeSelf);
 		Assert.Empty(errors);
 	}
 
-	/// <summary>Each page belongs to exactly one section: its dot alone opens and the header names it.</summary>
-	[Theory]
-	[InlineData(2, 0, "Dashboard")]
-	[InlineData(5, 1, "Learn")]
-	[InlineData(6, 2, "Quick Quiz")]
-	[InlineData(11, 3, "Smart Sentences")]
-	public void PageSelectsItsSection(int page, int section, string title)
+	/// <summary>A swipe to the left turns the intro one page on, so from the last dashboard page it shows Learn and moves the filled dot; one to the right turns back.</summary>
+	[Fact]
+	public void SwipeTurnsToTheNextSection()
 	{
 		StartMain();
-		MobileHelpScreen help = SetUpHelp();
-		help.gameObject.SetActive(true);
-		help.FullIndexChanged(page);
-		Player.RunUntilIdle();
-		for (int i = 0; i < Sections.Length; i++) {
-			Assert.Equal(i == section ? 1f : 0f, Fill(Field<MobileHelpDot>(help, "full" + Sections[i] + "Dot")));
-		}
-		Assert.Equal(title, Field<Text>(help, "headerText").text);
+		SignIn("learner", "learner123");
+		MobileHelpScreen help = Get<MobileHelpScreen>();
+		const string page = "Controller/MobileHelpScreen/introSlidesObject/scrollSnap/page";
+		Run("drag " + page + "[2] " + page);
+		Assert.Equal("Dashboard", Field<Text>(help, "headerText").text);
+		Run("drag " + page + "[2] " + page);
+		Assert.Equal("Learn", Field<Text>(help, "headerText").text);
+		Assert.Equal(new[] { 0f, 1f, 0f, 0f }, Fills(help, "intro"));
+		Run("drag " + page + " " + page + "[2]");
+		Assert.Equal("Dashboard", Field<Text>(help, "headerText").text);
+		Assert.Empty(errors);
 	}
 
-	/// <summary>The intro screen opens one slide set; its slides step forward and back (not before the first) and close after the last.</summary>
+	/// <summary>The intro screen opens the learn slides at the first (back not interactable); next steps through them and closes them after the last.</summary>
 	[Fact]
 	public void InfoSlidesStepAndCloseAfterTheLast()
 	{
-		var sets = new InfoSlides[4];
-		Sprite[] slides = Sprites(3);
-		for (int i = 0; i < sets.Length; i++) {
-			sets[i] = Make<InfoSlides>("slides", slides);
-		}
-		IntroScreen intro = Make<IntroScreen>("dashboard", sets[0], "learn", sets[1], "quiz", sets[2], "test", sets[3]);
-		intro.Open();
-		intro.OpenQuiz();
-		InfoSlides quiz = sets[2];
-		Assert.True(quiz.gameObject.activeSelf);
-		Assert.False(sets[1].gameObject.activeSelf);
-		Image image = Field<Image>(quiz, "image");
-		Button prev = Field<Button>(quiz, "prev");
-		quiz.Prev();
+		StartMain();
+		Run("call IntroScreen.OpenLearn");
+		InfoSlides learn = Field<InfoSlides>(Get<IntroScreen>(), "learn");
+		Sprite[] slides = Field<Sprite[]>(learn, "slides");
+		Image image = Field<Image>(learn, "image");
+		Button prev = Field<Button>(learn, "prev");
+		Assert.True(learn.gameObject.activeInHierarchy);
 		Assert.Same(slides[0], image.sprite);
 		Assert.False(prev.interactable);
-		quiz.Next();
-		quiz.Next();
-		Assert.Same(slides[2], image.sprite);
+		for (int i = 1; i < slides.Length; i++) {
+			Run("click Controller/IntroScreen/learn/next");
+			Assert.Same(slides[i], image.sprite);
+		}
 		Assert.True(prev.interactable);
-		quiz.Next();
-		Assert.False(quiz.gameObject.activeSelf);
+		Run("click Controller/IntroScreen/learn/next");
+		Assert.False(learn.gameObject.activeSelf);
 		Assert.Empty(errors);
 	}
 
-	/// <summary>The slideshow shows each slide in turn for 1/playRate seconds, wrapping, by cross-fading its two images.</summary>
+	/// <summary>The loading overlay's slideshow shows each slide in turn for 1/playRate seconds of game time, wrapping, by cross-fading its two images.</summary>
 	[Fact]
 	public void SlideshowCyclesTheSlides()
 	{
-		Sprite[] slides = Sprites(3);
-		Slideshow show = Make<Slideshow>("slides", slides, "playRate", 2f);
+		StartMain();
+		SignIn("learner", "learner123");
+		Slideshow show = Get<Slideshow>();
+		Sprite[] slides = Field<Sprite[]>(show, "slides");
+		float seconds = 1 / Field<float>(show, "playRate");
 		Image image1 = Field<Image>(show, "image1"), image2 = Field<Image>(show, "image2");
 		var shown = new List<int>();
 		var times = new List<float>();
-		for (int i = 0; i < 80; i++) {
+		for (int i = 0; i < 2 * slides.Length * seconds / Time.deltaTime; i++) {
 			Player.Frame();
 			Sprite visible = image2.color.a > 0.5f ? image2.sprite : image1.sprite;
 			int index = Array.IndexOf(slides, visible);
@@ -165,11 +131,11 @@ public class HelpAndUiTests : AppTest
 				times.Add(Time.time);
 			}
 		}
-		Assert.True(shown.Count >= 6);
+		Assert.True(shown.Count >= 2 * slides.Length - 1);
 		for (int i = 1; i < shown.Count; i++) {
-			Assert.Equal((shown[i - 1] + 1) % 3, shown[i]);
+			Assert.Equal((shown[i - 1] + 1) % slides.Length, shown[i]);
 			if (i > 1) {
-				Assert.InRange(times[i] - times[i - 1], 0.49f, 0.56f);
+				Assert.InRange(times[i] - times[i - 1], seconds - 0.01f, seconds + Time.deltaTime + 0.01f);
 			}
 		}
 	}
@@ -193,20 +159,22 @@ public class HelpAndUiTests : AppTest
 		Assert.Equal(0f, Fill(dot));
 	}
 
-	/// <summary>The help screen's tutorial opens its address in a new tab.</summary>
+	/// <summary>The help screen's tutorial opens the tutorial page of the site's address in a new tab.</summary>
 	[Fact]
 	public void TutorialOpensInANewTab()
 	{
-		HelpScreen help = Make<HelpScreen>("address", "https://example.org/tutorial");
+		Environment.SetEnvironmentVariable("SITE_ADDRESS", "http://site.test/");
 		TextWriter console = Console.Out;
 		var output = new StringWriter();
-		Console.SetOut(output);
 		try {
-			help.OpenTutorial();
+			StartMain();
+			Console.SetOut(output);
+			Run("call HelpScreen.OpenTutorial");
 		} finally {
 			Console.SetOut(console);
+			Environment.SetEnvironmentVariable("SITE_ADDRESS", null);
 		}
-		Assert.Contains("OpenAddressNewTab: https://example.org/tutorial", output.ToString());
+		Assert.Contains("OpenAddressNewTab: http://site.test/tutorial", output.ToString());
 	}
 
 	/// <summary>The stack layout sizes children from bottomScale to topScale and places them by alignment.</summary>

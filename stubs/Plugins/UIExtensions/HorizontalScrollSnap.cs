@@ -1,9 +1,10 @@
 // Stand-in for UI Extensions' UnityEngine.UI.Extensions.HorizontalScrollSnap (pages are the children of its transform).
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI.Extensions
 {
-	public class HorizontalScrollSnap : MonoBehaviour
+	public class HorizontalScrollSnap : MonoBehaviour, IDragHandler, IEndDragHandler
 	{
 		public class SelectionPageChangedEvent : UnityEvent<int> { }
 
@@ -39,6 +40,19 @@ namespace UnityEngine.UI.Extensions
 			}
 			CurrentPage = screenIndex;
 			OnSelectionPageChangedEvent.Invoke(screenIndex);
+		}
+
+		// Makes the snap the drag's receiver; the pages do not follow the pointer, the drag's end turns them.
+		public void OnDrag(PointerEventData eventData) { }
+
+		/// <summary>A swipe turns one page: toward the left to the next page, toward the right to the one before.</summary>
+		public void OnEndDrag(PointerEventData eventData)
+		{
+			float dx = eventData.position.x - eventData.pressPosition.x;
+			if (dx != 0)
+			{
+				GoToScreen(CurrentPage + (dx < 0 ? 1 : -1));
+			}
 		}
 	}
 }
