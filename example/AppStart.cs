@@ -135,8 +135,14 @@ public static class AppStart
 		// Always active, so the sentence load it runs goes on while the test screen is closed.
 		SceneHelper.SetField(test, "dummy", dataManager);
 
-		// The level-complete popup shows over the dashboard that the lesson's end opens.
-		Make<LevelComplete>("LevelComplete", main, false);
+		// The level-complete popup shows over the dashboard that the lesson's end opens; a click dismisses it.
+		Make<LevelComplete>("LevelComplete", main, false).gameObject.AddComponent<Popup>();
+		// The settings window, top right, holds the toggle that shows the settings; a click outside it switches the toggle off.
+		var window = (RectTransform)Child("settingsWindow", root);
+		window.anchoredPosition = new Vector2(400, 300);
+		Toggle open = Make<Toggle>("settingsOpenToggle", window, true);
+		open.onValueChanged.AddListener(Make<SettingsController>("settingsController", window, false, "settingsOpenToggle", open).gameObject.SetActive);
+		Make<SettingsWindow>("outsideClick", window, true, "toggle", open, "area", window);
 		var survey = Make<PostTrialSurvey>("PostTrialSurvey", main, false);
 		Transform s = survey.transform;
 		var firstLesson = Make<SurveyFirstLesson>("SurveyFirstLesson", s, false, "m_questionKey", "first_lesson");

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -12,37 +11,29 @@ public class DiagnosticSceneTests : AppTest
 {
 	static string TextAt(string path) => Player.FindPath(path).GetComponent<Text>().text;
 
-	static void Remove(JsonArray array, Func<JsonNode, bool> match) => array.Remove(array.First(match));
-
-	/// <summary>The audio audit asks the start's bucket for every word and sentence and writes a CSV of each.</summary>
+	/// <summary>The audio audit asks the start's bucket for every word and sentence and writes a CSV of each, with the clips the seed names as missing.</summary>
 	[Fact]
 	public void AudioAuditWritesCsvFromThisMachinesBucket()
 	{
-		ApiServer bucket = ApiServer.Start(0);
-		try {
-			Remove(bucket.State["words"].AsArray(), w => (string)w["pinyin"] == "wǒ");
-			Remove(bucket.State["sentences"].AsArray(), s => (int)s["id"] == 1);
-			server.State["words"].AsArray().Add(new JsonObject { ["id"] = 999, ["pinyin"] = "a,\"b", ["level"] = 0 });
-			Environment.SetEnvironmentVariable("AUDIO_BUCKET_ADDRESS", "http://127.0.0.1:" + bucket.Port + "/bucket/");
-			AppStart.BuildDiagnostic("AudioListTest");
-			Player.RunUntilIdle();
-			Run("call AudioListTest.RefreshWords", "call AudioListTest.RefreshSentences");
+		server.State["words"].AsArray().Add(new JsonObject { ["id"] = 999, ["pinyin"] = "a,\"b", ["level"] = 0 });
+		AppStart.BuildDiagnostic("AudioListTest");
+		Player.RunUntilIdle();
+		Run("call AudioListTest.RefreshWords", "call AudioListTest.RefreshSentences");
 
-			string folder = Path.Combine(dataPath, "MissingFiles");
-			string[] words = File.ReadAllLines(Path.Combine(folder, "Words.csv"));
-			Assert.Equal(49, words.Length);
-			Assert.Equal(new[] { "wǒ,missing", "\"a,\"\"b\",missing" }, words.Where(l => l.EndsWith(",missing")));
-			Assert.Contains("Xiǎo Míng,found", words);
-			string[] sentences = File.ReadAllLines(Path.Combine(folder, "Sentences.csv"));
-			Assert.Equal(24, sentences.Length);
-			Assert.Equal(new[] { "1,missing" }, sentences.Where(l => l.EndsWith(",missing")));
-			Assert.Equal("Words 49/49 - 2 missing", TextAt("AudioListTest/wordText"));
-			Assert.Equal("Sentences 24/24 - 1 missing", TextAt("AudioListTest/sentenceText"));
-			Assert.Equal(49, Player.FindPath("AudioListTest/wordParent").transform.childCount);
-			Assert.Empty(errors);
-		} finally {
-			bucket.Stop();
-		}
+		string folder = Path.Combine(dataPath, "MissingFiles");
+		string[] words = File.ReadAllLines(Path.Combine(folder, "Words.csv"));
+		Assert.Equal(49, words.Length);
+		Assert.Equal(new[] { "fēijīchǎng,missing" }, words.Where(l => l.EndsWith(",missing")));
+		Assert.Contains("Xiǎo Míng,found", words);
+		Assert.Contains("\"a,\"\"b\",found", words);
+		string[] sentences = File.ReadAllLines(Path.Combine(folder, "Sentences.csv"));
+		Assert.Equal(24, sentences.Length);
+		Assert.Equal(new[] { "13,missing" }, sentences.Where(l => l.EndsWith(",missing")));
+		Assert.Contains("1,found", sentences);
+		Assert.Equal("Words 49/49 - 1 missing", TextAt("AudioListTest/wordText"));
+		Assert.Equal("Sentences 24/24 - 1 missing", TextAt("AudioListTest/sentenceText"));
+		Assert.Equal(49, Player.FindPath("AudioListTest/wordParent").transform.childCount);
+		Assert.Empty(errors);
 	}
 
 	/// <summary>Each other diagnostic scene, built by the start, shows its own result.</summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -15,12 +14,16 @@ public class LessonAndQuizTests : AppTest
 	QuickQuiz quiz;
 
 	/// <summary>The page's uid and the app's static user, lesson and selection outlive Player.Reset; a fresh start has none.</summary>
-	/// <summary>Signs in as the full user and starts a level 1 lesson of ten cards as the dashboard does.</summary>
-	void OpenLesson()
+	/// <summary>Signs in as the full user and starts a level 1 lesson of ten cards (or all its unlearned words) as the dashboard does.</summary>
+	void OpenLesson(bool allWords = false)
 	{
 		StartMain();
 		SignIn("learner", "learner123");
-		Run("call Dashboard.StartLesson 1", "call LessonSetup.StartLesson");
+		Run("call Dashboard.StartLesson 1");
+		if (allWords) {
+			Run("call LessonSetup.CountUp");
+		}
+		Run("call LessonSetup.StartLesson");
 		lesson = Get<LessonScreen>();
 		grid = Field<Transform>(lesson, "cardParent");
 		pile = Field<CardPile>(lesson, "pile");
@@ -40,11 +43,8 @@ public class LessonAndQuizTests : AppTest
 
 	static string P(Component c) => Player.PathOf(c.gameObject);
 
-	static void HoldCtrl()
-	{
-		Input.Press(KeyCode.LeftControl);
-		Player.Frame();
-	}
+	/// <summary>Clicks the card with Ctrl held, as `hold` keeps a key down through the next command.</summary>
+	void CtrlClick(Card c) => Run("hold LeftControl", "click " + P(c));
 
 	static bool Trimmed(Card c) => Field<GameObject[]>(c, "trims")[0].activeSelf;
 
@@ -91,6 +91,31 @@ public class LessonAndQuizTests : AppTest
 		Assert.Empty(errors);
 	}
 
+	/// <summary>The bucket lacks this word's clip, so flipping its card plays text-to-speech of its characters.</summary>
+	[Fact]
+	public void MissingClipPlaysSpeech()
+	{
+		OpenLesson(true);
+		Card card = Cards().Single(c => c.word.pinyin == "fēijīchǎng");
+		Run("click " + P(card));
+		AudioSource source = Field<AudioSource>(Field<AudioManager>(lesson, "audio"), "source");
+		Assert.Equal(1f, source.clip.length, 3);
+		Assert.True(source.isPlaying);
+		Assert.All(errors, e => Assert.StartsWith("3", e));
+	}
+
+	/// <summary>One `wait` of three minutes reaches the test hint and the go-to-sentences popup.</summary>
+	[Fact]
+	public void LongWaitReachesTheTestHint()
+	{
+		OpenLesson();
+		Assert.False(Field<GoToSentencesPopup>(lesson, "popup").hasBeenOpened);
+		Run("wait 180");
+		Assert.True(Field<GoToSentencesPopup>(lesson, "popup").hasBeenOpened);
+		Assert.True(Field<FlashingShadow>(lesson, "testFlash").enabled);
+		Assert.Empty(errors);
+	}
+
 	/// <summary>Shuffle reorders every card, or only the selected ones, counts once on the server, and a second call while running is ignored.</summary>
 	[Fact]
 	public void ShuffleMovesAllOrOnlySelectedCards()
@@ -108,9 +133,8 @@ public class LessonAndQuizTests : AppTest
 		Assert.True(Field<RectSelect>(lesson, "rectSelect").interactable);
 		Assert.False(Field<GameObject>(lesson, "shuffleText").activeSelf);
 
-		HoldCtrl();
 		foreach (int i in new[] { 1, 4, 6, 9 }) {
-			PointerSimulator.Click(after[i].gameObject);
+			CtrlClick(after[i]);
 		}
 		Run("call LessonScreen.Shuffle");
 		EndShuffle();
@@ -150,11 +174,9 @@ public class LessonAndQuizTests : AppTest
 	{
 		OpenLesson();
 		List<Card> cards = Cards();
-		HoldCtrl();
-		PointerSimulator.Click(cards[0].gameObject);
-		PointerSimulator.Click(cards[1].gameObject);
-		PointerSimulator.Click(cards[0].gameObject);
-		Player.Frame();
+		CtrlClick(cards[0]);
+		CtrlClick(cards[1]);
+		CtrlClick(cards[0]);
 		Assert.Equal(new[] { cards[1] }, LessonScreen.selectedCards);
 		Assert.True(Trimmed(cards[1]));
 		Assert.False(Trimmed(cards[0]));
@@ -167,8 +189,7 @@ public class LessonAndQuizTests : AppTest
 		Assert.False(Trimmed(cards[1]));
 		Assert.False(Field<RectTransform>(Field<RectSelect>(lesson, "rectSelect"), "box").gameObject.activeSelf);
 
-		HoldCtrl();
-		Run("drag " + P(grid) + " " + P(cards[0]));
+		Run("hold LeftControl", "drag " + P(grid) + " " + P(cards[0]));
 		Assert.Equal(new[] { 0, 1, 2, 5, 6, 7, 8 }, LessonScreen.selectedCards.Select(c => cards.IndexOf(c)).OrderBy(i => i));
 
 		Run("click " + P(grid));
@@ -177,7 +198,7 @@ public class LessonAndQuizTests : AppTest
 		Assert.Empty(errors);
 	}
 
-	/// <summary>Cards dragged to the pile leave the grid (a selected one brings the selection); dragging the pile returns its last card; a card dropped on the grid moves before the card under the pointer.</summary>
+	/// <summary>Cards dragged to the pile leave the grid (one of the cards Ctrl-clicked with `hold` brings them all); dragging the pile returns its last card; a card dropped on the grid moves before the card under the pointer.</summary>
 	[Fact]
 	public void DragToPileAndReorderOnGrid()
 	{
@@ -189,10 +210,9 @@ public class LessonAndQuizTests : AppTest
 		Assert.False(cards[0].interactable);
 		Assert.Equal("1", count.text);
 
-		HoldCtrl();
-		PointerSimulator.Click(cards[1].gameObject);
-		PointerSimulator.Click(cards[2].gameObject);
-		Player.Frame();
+		CtrlClick(cards[1]);
+		CtrlClick(cards[2]);
+		Assert.Equal(new[] { cards[1], cards[2] }, LessonScreen.selectedCards);
 		Run("drag " + P(cards[2]) + " " + P(pile));
 		Assert.Equal(new[] { cards[0], cards[1], cards[2] }, pile.pile);
 		Assert.Empty(LessonScreen.selectedCards);
@@ -335,9 +355,8 @@ public class LessonAndQuizTests : AppTest
 	{
 		OpenLesson();
 		List<Card> chosen = Cards().Take(inPile).ToList();
-		HoldCtrl();
 		foreach (Card c in chosen) {
-			PointerSimulator.Click(c.gameObject);
+			CtrlClick(c);
 		}
 		Run("call CardPile.AddToQuiz");
 		Assert.Equal(inPile.ToString(), Field<Text>(pile, "countText").text);

@@ -123,6 +123,8 @@ public class SentenceTestTests : AppTest
 
 		Run("call SentenceTest.EndLesson");
 		Assert.Contains("LevelComplete/levelText Text: Basic Intro Level", Run("show"));
+		Run("click Controller/mainScreen/Dashboard");
+		Assert.False(Get<LevelComplete>().gameObject.activeSelf);
 		Assert.True(Field<Toggle>(Get<Controller>(), "dashboardToggle").isOn);
 		Assert.Equal("", (string)ServerUser(2)["lesson_in_progress"]);
 		Assert.Empty(errors);
@@ -210,13 +212,12 @@ public class SentenceTestTests : AppTest
 		Assert.Empty(errors);
 	}
 
-	/// <summary>A first lesson shows a trial user the popup at the third question, and ends on the first-time screen.</summary>
+	/// <summary>A first lesson (the seed's new trial user's) shows a trial user the popup at the third question, and ends on the first-time screen or the trial's offer.</summary>
 	[Theory]
-	[InlineData("trial", 1, true)]
+	[InlineData("starter", 4, true)]
 	[InlineData("newbie", 3, false)]
 	public void FirstLesson_PopupAndFirstTimeEnd(string user, int uid, bool trial)
 	{
-		ServerUser(uid)["sessions"] = new JsonArray();
 		ServerUser(uid)["first_run"] = 1;
 		StartMain();
 		StartTest(user, 0);

@@ -84,25 +84,22 @@ public class SettingsAndAudioTests : AppTest
 		Assert.Empty(errors);
 	}
 
-	/// <summary>A mouse button released outside the settings area closes the settings; inside it does not.</summary>
-	[Theory]
-	[InlineData(false, true)]
-	[InlineData(true, false)]
-	public void ClickOutsideClosesSettings(bool outside, bool staysOpen)
+	/// <summary>The settings toggle opens the settings; a click inside the window leaves them open, a click outside closes them.</summary>
+	[Fact]
+	public void ClickOutsideClosesSettings()
 	{
-		var go = new GameObject("SettingsWindow");
-		go.SetActive(false);
-		SettingsWindow window = go.AddComponent<SettingsWindow>();
-		go.SetActive(true);
-		Toggle toggle = Field<Toggle>(window, "toggle");
-		RectTransform area = Field<RectTransform>(window, "area");
-		area.sizeDelta = new Vector2(100, 100);
-		toggle.isOn = true;
-		Input.mousePosition = area.position + (outside ? new Vector3(300, 0, 0) : new Vector3(40, -40, 0));
-		Input.PressMouse(0);
-		Player.Frame();
-		Player.Frame();
-		Assert.Equal(staysOpen, toggle.isOn);
+		StartMain();
+		SignIn("learner", "learner123");
+		SettingsController settings = Get<SettingsController>();
+		Toggle open = Field<Toggle>(settings, "settingsOpenToggle");
+		Run("click " + Player.PathOf(open.gameObject));
+		Assert.True(open.isOn);
+		Run("click " + Player.PathOf(Field<Toggle>(settings, "muteToggle").gameObject));
+		Assert.True(settings.gameObject.activeInHierarchy);
+		Run("click Controller/mainScreen/Dashboard");
+		Assert.False(open.isOn);
+		Assert.False(settings.gameObject.activeInHierarchy);
+		Assert.Empty(errors);
 	}
 
 	/// <summary>A word's clip comes from the bucket by pinyin, else from text-to-speech of its characters, and plays for its length.</summary>

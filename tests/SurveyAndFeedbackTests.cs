@@ -40,8 +40,7 @@ public class SurveyAndFeedbackTests : AppTest
 		Assert.True(Shown("introObject"));
 
 		Run("call PostTrialSurvey.StartSurvey");
-		Field<Slider>(Get<SurveyFirstLesson>(), "rating").value = 8;
-		Run("type SurveyFirstLesson.textField Too fast", "call PostTrialSurvey.NextQuestion",
+		Run("type SurveyFirstLesson.rating 8", "type SurveyFirstLesson.textField Too fast", "call PostTrialSurvey.NextQuestion",
 			"call SurveySessionLength.ShortToggle true", "call PostTrialSurvey.NextQuestion",
 			"call SurveyStudyFrequency.DailyToggle true", "call PostTrialSurvey.NextQuestion",
 			"type SurveyWhyLearnChinese.textField For work", "call PostTrialSurvey.NextQuestion",

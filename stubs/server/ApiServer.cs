@@ -15,8 +15,8 @@ using System.Threading;
 /// <summary>
 /// One HTTP listener on 127.0.0.1: POST /api answers the app's requests from an in-memory state
 /// seeded from seed.json, GET /api answers the connection check, /bucket/&lt;path&gt;/&lt;key&gt;.&lt;ext&gt;
-/// serves a blank WAV for a word's pinyin or a sentence id, and /tts?...&amp;src=text a blank WAV
-/// whose length grows with the text.
+/// serves a blank WAV for a word's pinyin or a sentence id (save those that seed.json lists as
+/// missing), and /tts?...&amp;src=text a blank WAV whose length grows with the text.
 /// </summary>
 public partial class ApiServer
 {
@@ -153,7 +153,7 @@ public partial class ApiServer
 		bool found = Items("words").Any(w => string.Equals(Str(w["pinyin"]).Normalize(), key, StringComparison.OrdinalIgnoreCase))
 			|| Items("sentences").Any(s => Str(s["id"]) == key)
 			|| Items("bucket_extra").Any(k => Str(k) == key);
-		return found ? Wav(0.5) : null;
+		return found && !Items("bucket_missing").Any(k => Str(k).Normalize() == key) ? Wav(0.5) : null;
 	}
 
 	static string Unescape(string text)

@@ -18,12 +18,12 @@ namespace UnityEngine
 
 		public static void Frame() => World.Frame();
 
-		// Runs frames until nothing waits on the network, a timer, an Invoke or a delayed Destroy, for at least minSeconds.
+		// Runs frames for minSeconds, then until nothing waits on the network, a timer, an Invoke or a delayed Destroy.
 		public static void RunUntilIdle(float minSeconds = 1)
 		{
 			float start = Time.time;
 			int quiet = 0;
-			while (Time.time - start < maxSeconds && (Time.time - start < minSeconds || quiet < quietFrames))
+			while (Time.time - start < minSeconds || (Time.time - start < minSeconds + maxSeconds && quiet < quietFrames))
 			{
 				Frame();
 				quiet = World.Idle ? quiet + 1 : 0;
@@ -38,8 +38,15 @@ namespace UnityEngine
 				if (!Execute(line, output)) return;
 		}
 
-		// Runs one command; false on quit.
+		// Runs one command; false on quit. Keys held by `hold` are let go after the next other command.
 		public static bool Execute(string commandLine, TextWriter output)
+		{
+			bool result = Command(commandLine, output);
+			if (!commandLine.TrimStart().StartsWith("hold ")) Input.LetGo();
+			return result;
+		}
+
+		private static bool Command(string commandLine, TextWriter output)
 		{
 			string[] parts = commandLine.Trim().Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
 			if (parts.Length == 0) return true;
@@ -59,6 +66,7 @@ namespace UnityEngine
 						PointerSimulator.Drag(Resolve(ends[0]), Resolve(ends[1]));
 						break;
 					case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
+					case "hold": Input.Hold((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
 					default: output.WriteLine("Unknown command: " + parts[0]); return true;
 				}
 			}
@@ -166,8 +174,9 @@ namespace UnityEngine
 		private static void TypeText(string text)
 		{
 			Component target = Target(text, out string field, out string rest);
-			var input = (InputField)SceneHelper.FieldOf(target.GetType(), field).GetValue(target);
-			input.text = rest;
+			object control = SceneHelper.FieldOf(target.GetType(), field).GetValue(target);
+			if (control is Slider slider) slider.value = float.Parse(rest, CultureInfo.InvariantCulture);
+			else ((InputField)control).text = rest;
 		}
 
 		// Each active Text, InputField, Button and Toggle with its path, one a line.

@@ -79,6 +79,7 @@ namespace UnityEngine.EventSystems
 				Execute<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
 			}
 			Enter(to);
+			Input.mousePosition = PositionOf(to);
 			Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
 			if (eligibleForClick && pressed != null && pressed == GetEventHandler<IPointerClickHandler>(to))
 				Execute<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
@@ -91,8 +92,11 @@ namespace UnityEngine.EventSystems
 			data.pointerPress = null;
 		}
 
+		// A click or drag is also the left button going down and up in Input (the next two frames), at the pointer.
 		private static GameObject Press(GameObject go, PointerEventData data)
 		{
+			Input.PressMouse(0);
+			Input.mousePosition = data.position;
 			GameObject pressed = GetEventHandler<IPointerDownHandler>(go);
 			Execute<IPointerDownHandler>(pressed, h => h.OnPointerDown(data));
 			if (pressed == null) pressed = GetEventHandler<IPointerClickHandler>(go);
