@@ -88,8 +88,7 @@ public static class AppStart
 		Make<APIInterface>("APIInterface", null, true, "address", Api);
 		// The loading texts sit under waitObject, so they show only while something waits with a screen.
 		var waitScreen = Make<WaitScreen>("WaitScreen", null, false, "tipSprites", Blanks(1));
-		Transform waitObject = Child("waitObject", waitScreen.transform);
-		waitObject.gameObject.SetActive(false);
+		Transform waitObject = Child("waitObject", waitScreen.transform, false);
 		SceneHelper.SetField(waitScreen, "waitObject", waitObject.gameObject);
 		foreach (string text in new[] { "loadText", "amountText" }) {
 			SceneHelper.SetField(waitScreen, text, Make<Text>(text, waitObject, true));
@@ -213,9 +212,7 @@ public static class AppStart
 		SceneHelper.SetField(lesson, "cardParent", grid.transform);
 		SceneHelper.SetField(lesson, "rectSelect", grid.gameObject.AddComponent<RectSelect>());
 		foreach (string spacer in new[] { "spacerA", "spacerB" }) {
-			Transform t = Child(spacer, grid.transform);
-			t.gameObject.SetActive(false);
-			SceneHelper.SetField(lesson, spacer, t.gameObject);
+			SceneHelper.SetField(lesson, spacer, Child(spacer, grid.transform, false).gameObject);
 		}
 		Make<WordInfo>("wordInfo", lesson.transform, false);
 		var card = Make<Card>("cardPrefab", lesson.transform, false);
