@@ -121,11 +121,12 @@ public static class AppStart
 		SceneHelper.SetField(graph, "divisionLabels", Texts("division", 4, graph.transform));
 		// The dashboard's other widgets, shown with it.
 		Levels(dashboard.transform);
-		// The revision badge holds its counter, so hiding the badge hides the count.
+		// The revision badge holds both its counts, so hiding the badge hides them.
 		var revision = Make<Revision>("Revision", dashboard.transform, true);
 		Transform badge = Child("notificationObject", revision.transform);
 		SceneHelper.SetField(revision, "notificationObject", badge.gameObject);
 		SceneHelper.SetField(revision, "revisionNotificationCounter", Make<Text>("revisionNotificationCounter", badge, true));
+		SceneHelper.SetField(revision, "revisionWordsWaiting", Make<Text>("revisionWordsWaiting", badge, true));
 		Make<ProgressBar>("ProgressBar", dashboard.transform, true);
 		// The screens' shared player of word and sentence clips, always active like its source.
 		Make<AudioManager>("AudioManager", main, true);
@@ -145,6 +146,10 @@ public static class AppStart
 		Transform t = Child("test", test.transform);
 		SceneHelper.SetField(test, "test", t.gameObject);
 		SceneHelper.SetField(test, "progress", Make<Progress>("progress", t, true));
+		// The result rows sit in the results view, so hiding it hides them.
+		Transform results = Child("results", test.transform, false);
+		SceneHelper.SetField(test, "results", results.gameObject);
+		SceneHelper.SetField(test, "resultsParent", Child("resultsParent", results));
 		SceneHelper.SetField(test, "couponLink", Site + "coupon");
 		SceneHelper.SetField(test, "resourcesLink", Site + "resources");
 		SceneHelper.SetField(test, "basicQuestions", new TestQuestion[] {

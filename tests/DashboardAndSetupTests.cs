@@ -92,6 +92,11 @@ public class DashboardAndSetupTests : AppTest
 		Assert.Single(shown.Split('\n'), line => line.Contains("levelCard") && line.Contains(" Button "));
 		Assert.Contains(Card(1) + "continueButton Button", shown);
 		Assert.Equal(new[] { 0f, 1, 0, 0, 0, 0 }, Dots());
+		// A swipe toward the left turns to the next card, one toward the right back.
+		Assert.Contains(Card(2) + "skipButton Button", Run("drag " + Card(2).TrimEnd('/') + " " + Card(1).TrimEnd('/'), "show"));
+		Assert.Equal(new[] { 0f, 0, 1, 0, 0, 0 }, Dots());
+		Run("drag " + Card(1).TrimEnd('/') + " " + Card(2).TrimEnd('/'));
+		Assert.Equal(new[] { 0f, 1, 0, 0, 0, 0 }, Dots());
 
 		Run("click " + levels + "navParent/navDot(Clone)[3]");
 		Assert.Equal(new[] { 0f, 0, 1, 0, 0, 0 }, Dots());
@@ -175,6 +180,10 @@ public class DashboardAndSetupTests : AppTest
 			Assert.Equal(due.ToString(), Text(revision, "revisionWordsWaiting"));
 		}
 		Assert.Equal(shown, Run("show").Contains("revisionNotificationCounter"));
+		// The next user's badge, with no word due, shows no count of the last one's.
+		Run("call Controller.Logout");
+		SignIn("trial", "trial123");
+		Assert.DoesNotContain("revisionWordsWaiting", Run("show"));
 	}
 
 	/// <summary>A level card's button opens its setup; starting makes the lesson on the server and opens its cards.</summary>

@@ -175,11 +175,15 @@ public class SentenceTestTests : AppTest
 		StartTest("learner", 0);
 
 		AnswerAll((word, round) => word != 11 || round != 0);
+		Assert.Contains("SentenceTest/results/resultsParent/", Run("show"));
 		Run("call SentenceTest.EndLesson");
 
 		Assert.Equal(new[] { 0, 1, 1, 1, 1 }, new[] { 11, 12, 13, 14, 15 }.Select(id => (int)Stats(2, "words", "m_id", id)["status"]));
 		Assert.False(Get<LevelComplete>().gameObject.activeSelf);
 		Assert.True(Field<Toggle>(Get<Controller>(), "dashboardToggle").isOn);
+		// The next test's question shows without the last test's rows.
+		Run("call Dashboard.StartLesson 0", "call LessonSetup.StartLesson", "call LessonScreen.StartTest", "call SentenceTest.StartTest");
+		Assert.DoesNotContain("resultsParent", Run("show"));
 		Assert.Empty(errors);
 	}
 
@@ -235,6 +239,7 @@ public class SentenceTestTests : AppTest
 			Assert.Equal((Field<Word[]>(Test, "testOrder").Length - 2).ToString(), Field<Text>(popup, "questionsLeftText").text);
 		}
 		Run("call SentenceTest.SkipToEnd", "call SentenceTest.EndLesson");
+		Assert.DoesNotContain("resultsParent", Run("show"));
 		Assert.Equal(trial, Field<GameObject>(Test, "trialFirstTimeObj").activeSelf);
 		Assert.Equal(!trial, Field<GameObject>(Test, "firstTimeObj").activeSelf);
 		if (trial) {

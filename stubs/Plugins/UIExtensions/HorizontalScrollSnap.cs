@@ -12,9 +12,12 @@ namespace UnityEngine.UI.Extensions
 
 		public int CurrentPage { get; private set; }
 
+		/// <summary>Lays the page out after the pages before it, one page's width further on.</summary>
 		public void AddChild(GameObject page)
 		{
+			int index = transform.childCount;
 			page.transform.SetParent(transform, false);
+			page.transform.localPosition = new Vector3(index * ((RectTransform)page.transform).rect.width, 0, 0);
 		}
 
 		public void RemoveAllChildren(out GameObject[] childrenRemoved)
