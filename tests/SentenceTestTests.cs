@@ -20,10 +20,12 @@ public class SentenceTestTests : AppTest
 	int Round => Field<int>(Test, "currIndex") / Field<int>(Test, "numberOfWords");
 	static string Today(int days) => DateTime.Now.Date.AddDays(days).ToString("yyyy-MM-dd");
 
-	/// <summary>Signs in, starts a lesson at the level through the lesson setup and moves on to its test.</summary>
+	/// <summary>Signs in (unless already in, with no user), starts a lesson at the level through the lesson setup and moves on to its test.</summary>
 	void StartTest(string user, int level, bool begin = true)
 	{
-		SignIn(user, user + "123");
+		if (user != null) {
+			SignIn(user, user + "123");
+		}
 		Run("call Dashboard.StartLesson " + level, "call LessonSetup.StartLesson", "call LessonScreen.StartTest");
 		if (begin) {
 			Run("call SentenceTest.StartTest");
@@ -182,7 +184,7 @@ public class SentenceTestTests : AppTest
 		Assert.False(Get<LevelComplete>().gameObject.activeSelf);
 		Assert.True(Field<Toggle>(Get<Controller>(), "dashboardToggle").isOn);
 		// The next test's question shows without the last test's rows.
-		Run("call Dashboard.StartLesson 0", "call LessonSetup.StartLesson", "call LessonScreen.StartTest", "call SentenceTest.StartTest");
+		StartTest(null, 0);
 		Assert.DoesNotContain("resultsParent", Run("show"));
 		Assert.Empty(errors);
 	}
