@@ -194,6 +194,7 @@ public class SetDisplay : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
         // Levels above defaultLevel are locked and offer skip instead of begin.
         bool canAccess = level <= user.defaultLevel;
 
+        if (openButton) openButton.SetActive(false);
         if (!available)
         {
             openButton = comingSoonObject;

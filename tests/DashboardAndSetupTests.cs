@@ -112,7 +112,12 @@ public class DashboardAndSetupTests : AppTest
 		AssertCard(cards[1], "Level One", "5", "2", "0", "16", "beginButton");
 		AssertCard(cards[2], "Level Two", "0", "0", "0", "15", "continueButton");
 		Assert.True(Obj(cards[2], "openButton").activeSelf);
-		Run("click " + levels + "navParent/navDot(Clone)[2]", "click " + Card(1) + "beginButton");
+		Assert.DoesNotContain(Card(2) + "skipButton", Run("show"));
+		// The closed card keeps neither its old button nor its new one.
+		shown = Run("click " + levels + "navParent/navDot(Clone)[2]", "show");
+		Assert.DoesNotContain(Card(2) + "continueButton", shown);
+		Assert.DoesNotContain(Card(2) + "skipButton", shown);
+		Run("click " + Card(1) + "beginButton");
 		Assert.Contains("lessonSetup/header Text: HSK Level 1", Run("show"));
 		Assert.Empty(errors);
 	}
