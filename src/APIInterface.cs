@@ -112,7 +112,7 @@ public class APIInterface : MonoBehaviour {
 			print("Call ID: " + callId + ", Request: " + data);
 		}
 
-		WWW www = new WWW(address, Encoding.UTF8.GetBytes(data), headers);
+		using WWW www = new WWW(address, Encoding.UTF8.GetBytes(data), headers);
 		yield return www;
 		if (!string.IsNullOrEmpty(www.error)) {
 			if (debugOutput) {
@@ -139,7 +139,7 @@ public class APIInterface : MonoBehaviour {
 	IEnumerator CheckConnection() {
 		bool hasConnection = false;
 		while (!hasConnection) {
-			WWW www = new WWW(address);
+			using WWW www = new WWW(address);
 			yield return www;
 			if (!string.IsNullOrEmpty(www.error)) {
 				waitingForRetry = true;

@@ -48,10 +48,12 @@ public class BasicPinyinQuestion : TestQuestion
 		// Random.Range with int bounds excludes the upper bound, so this picks 0, 1 or 2.
 		correctAnswer = Random.Range (0, 3);
 
-		// Distractors come from other current words whose characters differ, so none has the same
-		// characters as the answer; at least three such words must exist or the indexing below
-		// fails.
-		List<string> options = LessonScreen.currentWords.Where (m => m != word && m.chinese != word.chinese).Select (m => m.pinyin).ToList ();
+		// Distractors are the distinct pinyin, other than the answer's, of other current words whose
+		// characters differ; a short lesson is topped up to three from the other loaded words.
+		List<string> options = LessonScreen.currentWords.Where (m => m != word && m.chinese != word.chinese && m.pinyin != word.pinyin).Select (m => m.pinyin).Distinct ().ToList ();
+		if (options.Count < 3) {
+			options.AddRange (DataManager.LoadedWords ().Where (m => m.chinese != word.chinese && m.pinyin != word.pinyin && !options.Contains (m.pinyin)).Select (m => m.pinyin).Distinct ().Take (3 - options.Count).ToList ());
+		}
 		Util.Shuffle<string> (options);
 		textA.text = options [0];
 		textB.text = options [1];

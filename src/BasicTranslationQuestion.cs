@@ -48,9 +48,13 @@ public class BasicTranslationQuestion : TestQuestion
 		// Random.Range with int bounds excludes 3, giving 0, 1 or 2.
 		correctAnswer = Random.Range (0, 3);
 
-		// Distractors are the first English glosses of other current words with different
-		// characters; three are needed, and two could still share the same gloss.
-		List<string> options = LessonScreen.currentWords.Where (m => m != word && m.chinese != word.chinese).Select (m => m.firstEnglish).ToList ();
+		// Distractors are the distinct first English glosses, other than the answer's, of other
+		// current words with different characters; a short lesson is topped up to three from the
+		// other loaded words.
+		List<string> options = LessonScreen.currentWords.Where (m => m != word && m.chinese != word.chinese && m.firstEnglish != word.firstEnglish).Select (m => m.firstEnglish).Distinct ().ToList ();
+		if (options.Count < 3) {
+			options.AddRange (DataManager.LoadedWords ().Where (m => m.chinese != word.chinese && m.firstEnglish != word.firstEnglish && !options.Contains (m.firstEnglish)).Select (m => m.firstEnglish).Distinct ().Take (3 - options.Count).ToList ());
+		}
 		Util.Shuffle<string> (options);
 		textA.text = options [0];
 		textB.text = options [1];

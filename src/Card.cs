@@ -162,6 +162,8 @@ public class Card : Reorderable, IPointerClickHandler {
 		timesPinyinCorrect = 0;
 		timesToneCorrect = 0;
 		timesTranslationCorrect = 0;
+		readyHidden = true;
+		readyMarker.gameObject.SetActive(false);
 	}
 
 	public void Info() {

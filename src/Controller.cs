@@ -153,6 +153,7 @@ public class Controller : MonoBehaviour {
 		WaitScreen.AddWaitWithScreen("Login");
 		int uid = WebLink.RequestUID();
 		if (uid == -1) {
+			WaitScreen.RemoveWait("Login");
 			throw new UnityException("Unable to retrieve user info");
 		}
 		WaitScreen.Refesh();
@@ -193,7 +194,12 @@ public class Controller : MonoBehaviour {
 	}
 
 	public void RefreshUserData(System.Action callback) {
+		User user = currentUser;
 		DataManager.GetUserWords(currentUser.UID, stats => {
+			// An answer that arrives after its user has signed out is dropped.
+			if (user != currentUser) {
+				return;
+			}
 			currentUser.RefreshData(stats);
 			callback.Invoke();
 		});

@@ -14,6 +14,7 @@ public class DataManager : MonoBehaviour {
 	private static DataManager instance; //Singleton Class
 	
 	private static Dictionary<int, Sentence> sentences = new Dictionary<int, Sentence>();
+	private static HashSet<int> sentencesLoading = new HashSet<int>();
 	private static Dictionary<int, Word> words = new Dictionary<int, Word>();
 	private static Dictionary<int, Group> groups = new Dictionary<int, Group>();
 	private static Dictionary<int, List<WordData>> wordIds = new Dictionary<int, List<WordData>>();
@@ -122,6 +123,7 @@ public class DataManager : MonoBehaviour {
 				sentence = new Sentence(sentenceData);
 				
 				sentences.Add(id, sentence);
+				sentencesLoading.Add(id);
 				// Missing groups and words are fetched one sentence at a time, and each fetch is
 				// awaited before the next sentence is processed. The callback sees fully resolved
 				// sentences.
@@ -131,9 +133,12 @@ public class DataManager : MonoBehaviour {
 				// A chunk wordId of -1 means the chunk has no word to fetch.
 				var wordIds = sentence.chunks.Select(c => c.wordId).Where(w => w != -1 && !IsWordLoaded(w));
 				yield return StartCoroutine(GetWordRoutine(wordIds, (word) => { }));
+				sentencesLoading.Remove(id);
 			}
 			else {
 				sentence = sentences[id];
+				// A sentence that another load is still resolving is waited for.
+				yield return new WaitWhile(() => sentencesLoading.Contains(id));
 			}
 			
 			sentenceList.Add(sentence);

@@ -112,7 +112,7 @@ public class Graph : MonoBehaviour
         {
             // Matched against DayOfYear, so a session from the same day of another year counts
             // too.
-            var day = (today + i) % 365;
+            var day = current.startTime.AddDays(i - (numDays - 1)).DayOfYear;
             // Find sum of size of previous sessions on this day, plus any new words
             int size = previousSessions
                 .Where(s => s.startTime.DayOfYear == day)

@@ -156,8 +156,9 @@ public class LessonSetup : MonoBehaviour {
     }
 
     private void ClampCount() {
-        // Mathf.Clamp applies min first, so when total is less than min, count ends up as total.
-        count = Mathf.Clamp(count, min, total);
+        // When total is less than min, total is also the lower bound, so count never exceeds the
+        // words available.
+        count = Mathf.Clamp(count, Mathf.Min(min, total), total);
         if (addRevisionWords) {
             // New words plus revision words never exceed max; e.g. with max 20 and count 15, at
             // most 5 revision words.

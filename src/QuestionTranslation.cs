@@ -33,19 +33,29 @@ public class QuestionTranslation : QuizQuestion
 
     /// <summary>
     /// Wrong options are first English meanings of other same-level lesson words with different
-    /// characters.
+    /// characters, topped up from the other loaded words when the lesson has too few.
     /// </summary>
     public override string[] GetOptions(int correctAnswer, bool intro) {
         // intro shouldn't matter for translation
 
         var ret = new string[3];
 
-        // At least two such words are needed or others[d++] below throws; duplicate meanings are
-        // not removed.
+        // Meanings are distinct and differ from the answer's; a lesson with fewer than two falls
+        // back to the other loaded words.
         var others = LessonScreen.currentWords
-                                    .Where(m => m != card.word && m.level == card.word.level && m.chinese != card.word.chinese)
+                                    .Where(m => m != card.word && m.level == card.word.level && m.chinese != card.word.chinese && m.firstEnglish != card.word.firstEnglish)
                                     .Select(m => m.firstEnglish)
+                                    .Distinct()
                                     .ToList();
+        if (others.Count < 2) {
+            var x = DataManager.LoadedWords()
+                                   .Where(m => m.chinese != card.word.chinese && m.firstEnglish != card.word.firstEnglish && !others.Contains(m.firstEnglish))
+                                   .Select(m => m.firstEnglish)
+                                   .Distinct()
+                                   .ToList();
+            x.Shuffle();
+            others.AddRange(x.Take(2 - others.Count));
+        }
         others.Shuffle();
         // Get options
         var d = 0;

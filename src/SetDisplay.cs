@@ -335,14 +335,18 @@ public class SetDisplay : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
         target = peek || open ? 1f : 0f;
     }
 
-    private void FixedUpdate()
+    private void Update()
     {
         // A click while hovering pins the card open, so it stays wide after the pointer leaves.
+        // Read each frame, as the mouse-up lasts one frame.
         if (!openOnSnap && Input.GetMouseButtonUp(0) && peek && !open)
         {
             open = true;
         }
+    }
 
+    private void FixedUpdate()
+    {
         if (slide != target)
         {
             // Moves at 4 units per second toward the target; the clamp in the setter stops

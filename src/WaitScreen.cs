@@ -152,7 +152,8 @@ public class WaitScreen : MonoBehaviour
 
 	public static void AddWait(string name)
 	{
-		// Repeat waits on one name are counted; only the first one triggers Wait(true).
+		// Repeat waits on one name are counted; each one triggers Wait(true), so a screen added to
+		// a plain wait shows.
 		if (waitings.ContainsKey(name))
 		{
 			waitings[name] = waitings[name] + 1;
@@ -160,8 +161,8 @@ public class WaitScreen : MonoBehaviour
 		else
 		{
 			waitings.Add(name, 1);
-			Wait(true);
 		}
+		Wait(true);
 	}
 
 	public static void AddWaitWithScreen(string name)
@@ -183,10 +184,10 @@ public class WaitScreen : MonoBehaviour
 			if (waitings[name] == 0)
 			{
 				waitings.Remove(name);
-				// Removes one list entry only.
+				// Removes every list entry of the name.
 				if (screens.Contains(name))
 				{
-					screens.Remove(name);
+					screens.RemoveAll(s => s == name);
 				}
 
 				// Input is unlocked only when all wait names have been removed.

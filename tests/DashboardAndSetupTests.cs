@@ -72,6 +72,23 @@ public class DashboardAndSetupTests : AppTest
 		Assert.Empty(errors);
 	}
 
+	/// <summary>A week that crosses the year's end plots a session of December 31 on its day.</summary>
+	[Fact]
+	public void GraphPlotsTheLastDayOfTheYear()
+	{
+		var sessions = ServerUser(2)["sessions"].AsArray();
+		sessions[0]["start_time"] = "2025-06-01 12:00:00";
+		sessions[1]["start_time"] = "2025-12-31 12:00:00";
+		StartMain();
+		SignIn("learner", "learner123");
+		Controller.currentSession.startTime = new DateTime(2026, 1, 2, 12, 0, 0);
+		var graph = Get<Graph>();
+		graph.Refresh();
+		Player.RunUntilIdle();
+		var points = Field<PrimitiveCanvas>(graph, "canvas").shapes.Where(s => s.kind == ShapeKind.Ellipse).Select(s => s.a.y);
+		Assert.Equal(new[] { 0f, 0, 0, 0, 0.1f, 0, 0, 0, 0, 0, 0, 0.14f, 0, 0 }, points, new FloatEq());
+	}
+
 	class FloatEq : IEqualityComparer<float>
 	{
 		public bool Equals(float a, float b) => Math.Abs(a - b) < 1e-4f;

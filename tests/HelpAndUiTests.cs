@@ -323,5 +323,10 @@ public class HelpAndUiTests : AppTest
 		WaitScreen.RemoveWait("a");
 		Assert.True(group.interactable);
 		Assert.False(screen.activeSelf);
+		WaitScreen.AddWaitWithScreen("c");
+		WaitScreen.AddWaitWithScreen("c");
+		WaitScreen.RemoveWait("c");
+		WaitScreen.RemoveWait("c");
+		Assert.False(screen.activeSelf);
 	}
 }

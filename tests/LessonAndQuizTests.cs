@@ -349,6 +349,24 @@ public class LessonAndQuizTests : AppTest
 		Assert.Empty(errors);
 	}
 
+	/// <summary>In a review that mixes levels, each card's pinyin and translation questions have three distinct options, the answer in its place, though its level has few words in the lesson.</summary>
+	[Fact]
+	public void MixedLevelReviewGivesThreeOptions()
+	{
+		ServerUser(2)["words"].AsArray().Add(new JsonObject { ["m_id"] = 43, ["status"] = 1, ["next_revision"] = "2020-01-01T00:00:00.000Z", ["revision_step"] = 0 });
+		StartMain();
+		SignIn("learner", "learner123");
+		Run("call Revision.BeginRevision", "call LessonSetup.StartLesson");
+		List<Card> cards = Field<List<Card>>(Get<LessonScreen>(), "activeCards");
+		Assert.Contains(cards, c => c.word.id == 43);
+		foreach (Card c in cards) {
+			string[] pinyin = new QuestionPinyin(c).GetOptions(1, false), translation = new QuestionTranslation(c).GetOptions(2, false);
+			Assert.Equal((3, 3), (pinyin.Distinct().Count(), translation.Distinct().Count()));
+			Assert.Equal((c.word.pinyin, c.word.firstEnglish), (pinyin[1], translation[2]));
+		}
+		Assert.Empty(errors);
+	}
+
 	/// <summary>The quiz takes the pile's cards, topped up to five from the grid, and empties the pile.</summary>
 	[Theory]
 	[InlineData(2)]

@@ -107,6 +107,7 @@ public class RulesTests : AppTest
 		public string Note => "say \"hi\" \\ a/b\n\t\u0001!";
 		public bool Done => false;
 		public Mood State => Mood.Busy;
+		public Mood Unnamed => (Mood)5;
 		public int[] Ids => new[] { 1, 2 };
 		public object[] Mixed => new object[] { "a", null, 2.5 };
 		public string Missing => null;
@@ -150,7 +151,7 @@ public class RulesTests : AppTest
 			CultureInfo.CurrentCulture = culture;
 		}
 		JsonObject json = JsonNode.Parse(text).AsObject();
-		Assert.Equal(new[] { "Count", "Ratio", "Big", "Price", "Small", "Note", "Done", "State", "Ids", "Mixed" }, json.Select(p => p.Key));
+		Assert.Equal(new[] { "Count", "Ratio", "Big", "Price", "Small", "Note", "Done", "State", "Unnamed", "Ids", "Mixed" }, json.Select(p => p.Key));
 		Assert.Equal(-3, (int)json["Count"]);
 		Assert.Equal(1.5, (double)json["Ratio"]);
 		Assert.Equal(1e21, (double)json["Big"]);
@@ -159,6 +160,7 @@ public class RulesTests : AppTest
 		Assert.Equal("say \"hi\" \\ a/b\n\t!", (string)json["Note"]);
 		Assert.False((bool)json["Done"]);
 		Assert.Equal("Busy", (string)json["State"]);
+		Assert.Equal("5", (string)json["Unnamed"]);
 		Assert.Equal("[1,2]", json["Ids"].ToJsonString());
 		Assert.Equal("[\"a\",null,2.5]", json["Mixed"].ToJsonString());
 		Assert.True(JsonNode.DeepEquals(json, JsonNode.Parse(pretty)));

@@ -81,6 +81,8 @@ public class StartAndSignInTests : AppTest
 		Assert.Equal((int)LastSession(2)["sess_id"], Controller.currentSession.sessID);
 		Assert.False(Field<bool>(Controller.currentSession, "firstSession"));
 		Assert.True(Get<Dashboard>().gameObject.activeInHierarchy);
+		// Logging out mid-lesson reopens the dashboard, whose stats answer arrives after sign-out.
+		Run("call Dashboard.StartLesson 1", "call LessonSetup.StartLesson");
 
 		JsonObject session = LastSession(2);
 		session["end_time"] = null;

@@ -84,8 +84,9 @@ namespace JSONSharp
             }
             else if(type.BaseType == typeof(Enum))
             {
-                // Enums are written as their member name, not their number.
-                retVal = new JSONStringValue(Enum.GetName(type, objValue));
+                // Enums are written as their member name, a combined value as its names joined by
+                // ", ", and a value with no name as its number.
+                retVal = new JSONStringValue(objValue.ToString());
             }
             else if (type.IsArray)
             {

@@ -44,8 +44,7 @@ public class UnityCML<T>: CMLBase<T> where T : CMLDataBase,  new() {
 		if(config_file == String.Empty) {
 			return false;
 		}
-		Parse(config_file);
-		return true;
+		return Parse(config_file);
 	}
 
 	// Load SELLARIO CML file from Unity's built in file/resource loader

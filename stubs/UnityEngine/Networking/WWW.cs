@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	// A real HTTP request, started at construction; the frame loop waits for it (PendingWork), so a
 	// coroutine yielding it resumes next frame with the answer.
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		internal static readonly HttpClient client = new HttpClient();
 
@@ -64,6 +64,9 @@ namespace UnityEngine
 		public string error { get { return isDone ? m_Error : null; } }
 		public byte[] bytes { get { return isDone ? m_Bytes : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
+
+		// The answer is already read and its response released; nothing more is held.
+		public void Dispose() { }
 
 		// Unity's form: letters, digits and -_. kept, space as '+', every other UTF-8 byte as %xx.
 		public static string EscapeURL(string s)
