@@ -173,12 +173,11 @@ public class AudioAccentTest : MonoBehaviour {
     IEnumerator ClipFromBucket(string text, Language language, System.Action<AudioClip> OnFinished)
     {
         string fullAddress = bucketAddress + WWW.EscapeURL(text) + ".wav";
-        UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(fullAddress, AudioType.WAV);
+        using UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(fullAddress, AudioType.WAV);
         yield return www.Send();
         long httpResponseCategory = www.responseCode / 100;//1xx is informational, 2xx is success, 3xx is redirection, 4xx is client error, 5xx is server error
-        // Any 3xx, 4xx or 5xx status counts as a miss. A request that never got a response has
-        // code 0 and falls through to the success branch.
-        if (httpResponseCategory > 2)
+        // Any status but 2xx counts as a miss, as does a request that never got a response (code 0).
+        if (httpResponseCategory != 2)
         {
             OnFinished(null);
         }
@@ -202,10 +201,10 @@ public class AudioAccentTest : MonoBehaviour {
                 break;
         }
 
-        UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(fullAddr, AudioType.WAV);
+        using UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(fullAddr, AudioType.WAV);
         yield return www.Send();
         long httpResponseCategory = www.responseCode / 100;//1xx is informational, 2xx is success, 3xx is redirection, 4xx is client error, 5xx is server error
-        if (httpResponseCategory > 2)
+        if (httpResponseCategory != 2)
         {
             OnFinished(null);
         }

@@ -20,12 +20,12 @@ public class AudioFromS3Test : MonoBehaviour {
     /// </summary>
     IEnumerator Start()
     {
-        UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(address, AudioType.MPEG);
+        using UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(address, AudioType.MPEG);
         yield return www.Send();
         long httpResponseCategory = www.responseCode / 100;
 
-        // For any status code of 300 or above, the code is shown instead of playing the clip.
-        if (httpResponseCategory > 2)
+        // For any status but 2xx (0 when no response came), the code is shown instead of the clip.
+        if (httpResponseCategory != 2)
         {
             output.text = "HTTP Response: " + www.responseCode;
         }

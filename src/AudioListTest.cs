@@ -41,6 +41,11 @@ public class AudioListTest : MonoBehaviour
 	{
 		Application.logMessageReceived += HandleLog;
 	}
+
+	private void OnDestroy()
+	{
+		Application.logMessageReceived -= HandleLog;
+	}
 	#endregion
 
 	#region Publics
@@ -165,13 +170,13 @@ public class AudioListTest : MonoBehaviour
 	{
 		// The key is URL-escaped so spaces and other special characters form a valid object path.
 		string fullAddress = bucketAddress + prefix + WWW.EscapeURL(text) + ".mp3";
-		UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(fullAddress, AudioType.MPEG);
+		using UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(fullAddress, AudioType.MPEG);
 		yield return www.Send();
 
-		// Integer division gives the status class, e.g. 404 / 100 = 4. Only a class above 2 counts
-		// as missing, so a 1xx or 3xx code, or 0 when no response arrived, counts as found.
+		// Integer division gives the status class, e.g. 404 / 100 = 4. Any class but 2 counts as
+		// missing, 0 (no response arrived) among them.
 		long httpResponseCategory = (long)(www.responseCode / 100);
-		if (httpResponseCategory > 2)
+		if (httpResponseCategory != 2)
 		{
 			OnFinished(false);
 		}

@@ -16,6 +16,8 @@ public class AudioManager : MonoBehaviour
 
 	private AudioClip _c;
 	private bool wasPlaying;
+	// Counts SetTarget calls, so a clip that arrives after a newer target's is ignored.
+	private int target;
 
 	private AudioClip clip
 	{
@@ -58,10 +60,11 @@ public class AudioManager : MonoBehaviour
 		// Clearing first keeps the old clip from playing while the new one loads.
 		Stop();
 		Clear();
+		int t = ++target;
 
 		AudioStreamer.GetClipForWord(word, (clip) => {
 			// A null result leaves the controls disabled.
-			if(clip != null)
+			if(clip != null && t == target)
 			{
 				SetClip(clip, autoPlay);
 			}
@@ -72,9 +75,10 @@ public class AudioManager : MonoBehaviour
 	{
 		Stop();
 		Clear();
+		int t = ++target;
 
 		AudioStreamer.GetClipForSentence(sentence, (clip) => {
-			if(clip != null)
+			if(clip != null && t == target)
 			{
 				SetClip(clip, autoPlay);
 			}

@@ -78,7 +78,7 @@ public class AudioSourceTest : MonoBehaviour
 
 	IEnumerator GetClip(string address, AudioType format, System.Action<AudioClip> OnFinished)
 	{
-		UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(address, format);
+		using UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(address, format);
 		yield return www.SendWebRequest();
 
 		// Integer division gives the status class; only a 2xx response goes on to decode the clip.
@@ -97,9 +97,9 @@ public class AudioSourceTest : MonoBehaviour
 		}
 		else
 		{
+			Application.LogCallback callback = null;
 			try
 			{
-				Application.LogCallback callback = null;
 				// This handler catches errors the engine logs while decoding, not just exceptions,
 				// and removes itself after the first one so each failure is shown once.
 				callback = delegate (string message, string stack, LogType type)
@@ -120,7 +120,9 @@ public class AudioSourceTest : MonoBehaviour
 			}
 			catch
 			{
+				Application.logMessageReceived -= callback;
 				LogError("2e. Error on GetContent");
+				OnFinished(null);
 			}
 		}
 	}

@@ -197,7 +197,7 @@ public class AudioStreamer : MonoBehaviour
         // '_' instead.
         string fullAddress = bucketAddress + prefix + WWW.EscapeURL(text) + ".mp3";
         fullAddress = fullAddress.Replace("+", "%20").Replace("%27", "_");
-        UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(fullAddress, AudioType.MPEG);
+        using UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(fullAddress, AudioType.MPEG);
         yield return www.SendWebRequest();
 
         // Example: 404 / 100 = 4, which is above 2 and so counts as a failure; any 2xx code gives
@@ -221,18 +221,19 @@ public class AudioStreamer : MonoBehaviour
         {
             // GetContent can report a decode failure through the Unity log instead of throwing, so
             // errors logged during the call are caught here.
+            Application.LogCallback onLog = null;
             try
             {
-                Application.LogCallback onLog = null;
                 onLog = (message, stack, type) =>
                 {
                     if(type == LogType.Error)
                     {
+                        // Removed before LogError, whose own error would otherwise come back here.
+                        Application.logMessageReceived -= onLog;
                         LogError("3c. Message: " + message);
                         // If an error is logged during decoding, OnFinished may run twice, first
                         // with null and then with the returned content.
                         OnFinished(null);
-                        Application.logMessageReceived -= onLog;
                     }
                 };
                 Application.logMessageReceived += onLog;
@@ -244,9 +245,9 @@ public class AudioStreamer : MonoBehaviour
             }
             catch
             {
-                // If an exception is thrown, onLog stays subscribed and OnFinished is never
-                // called, so the caller's callback does not run.
+                Application.logMessageReceived -= onLog;
                 LogError("3d. Error on GetContent");
+                OnFinished(null);
             }
         }
 
@@ -257,7 +258,7 @@ public class AudioStreamer : MonoBehaviour
         // ttsAddress must already hold a query string, because the text is added as a further
         // "&src=" parameter.
         string fullAddr = ttsAddress + "&src=" + WWW.EscapeURL(text);
-        UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(fullAddr, AudioType.MPEG);
+        using UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(fullAddr, AudioType.MPEG);
         yield return www.SendWebRequest();
 
         long httpResponseCategory = www.responseCode / 100;
@@ -277,16 +278,16 @@ public class AudioStreamer : MonoBehaviour
         }
         else
         {
+            Application.LogCallback onLog = null;
             try
             {
-                Application.LogCallback onLog = null;
                 onLog = (message, stack, type) =>
                 {
                     if (type == LogType.Error)
                     {
+                        Application.logMessageReceived -= onLog;
                         LogError("4c. Message: " + message);
                         OnFinished(null);
-                        Application.logMessageReceived -= onLog;
                     }
                 };
                 Application.logMessageReceived += onLog;
@@ -298,7 +299,9 @@ public class AudioStreamer : MonoBehaviour
             }
             catch
             {
+                Application.logMessageReceived -= onLog;
                 LogError("4d. Error on GetContent");
+                OnFinished(null);
             }
         }
 

@@ -152,6 +152,20 @@ public class SettingsAndAudioTests : AppTest
 		Assert.Empty(errors);
 	}
 
+	/// <summary>A clip that arrives after a newer target's is not installed over it.</summary>
+	[Fact]
+	public void LateClipDoesNotReplaceTheNewerTarget()
+	{
+		StartMain();
+		AudioClip ni = Fetch(MakeWord("nǐ", "你"));
+		AudioManager audio = NewAudioManager();
+		audio.SetTarget(MakeWord("wǒ", "我"), true);
+		audio.SetTarget(MakeWord("nǐ", "你"), true);
+		Player.RunUntilIdle();
+		Assert.Same(ni, Source(audio).clip);
+		Assert.Empty(errors);
+	}
+
 	/// <summary>When neither the bucket nor text-to-speech answers, the player stays unready and reports the failure.</summary>
 	[Fact]
 	public void NoClipLeavesThePlayerUnready()
@@ -166,5 +180,17 @@ public class SettingsAndAudioTests : AppTest
 		Assert.False(audio.isPlaying);
 		Assert.False(Field<CanvasGroup>(audio, "group").interactable);
 		Assert.Contains(errors, e => e.StartsWith("4"));
+	}
+
+	/// <summary>An answer from the bucket or text-to-speech that is not audio is reported once, and the fetch still answers.</summary>
+	[Theory]
+	[InlineData("bucketAddress", "/api?", "3c")]
+	[InlineData("ttsAddress", "/api?hl=zh", "4c")]
+	public void UndecodableAnswerIsReportedOnce(string field, string path, string step)
+	{
+		StartMain();
+		SceneHelper.Set<AudioStreamer>(field, "http://127.0.0.1:" + server.Port + path);
+		Fetch(MakeWord("zzz", "我们"));
+		Assert.Single(errors, e => e.StartsWith(step));
 	}
 }

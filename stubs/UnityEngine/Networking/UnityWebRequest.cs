@@ -90,9 +90,21 @@ namespace UnityEngine.Networking
 		{
 			get
 			{
-				if (m_Clip == null && data != null) m_Clip = AudioClip.FromBytes(string.Empty, data);
+				if (m_Clip == null && data != null)
+				{
+					// As Unity's decoder does, an error is logged for bytes that are plainly not audio.
+					if (!IsAudio(data)) Debug.LogError("Unsupported file or audio format (" + data.Length + " bytes)");
+					m_Clip = AudioClip.FromBytes(string.Empty, data);
+				}
 				return m_Clip;
 			}
+		}
+
+		// A RIFF (WAV), OggS, ID3 or MPEG frame-sync header.
+		private static bool IsAudio(byte[] b)
+		{
+			string head = Encoding.ASCII.GetString(b, 0, Math.Min(4, b.Length));
+			return head == "RIFF" || head == "OggS" || head.StartsWith("ID3") || (b.Length > 1 && b[0] == 0xFF && (b[1] & 0xE0) == 0xE0);
 		}
 
 		public static AudioClip GetContent(UnityWebRequest www)
