@@ -52,7 +52,7 @@ public class BasicPinyinQuestion : TestQuestion
 		// characters differ; a short lesson is topped up to three from the other loaded words.
 		List<string> options = LessonScreen.currentWords.Where (m => m != word && m.chinese != word.chinese && m.pinyin != word.pinyin).Select (m => m.pinyin).Distinct ().ToList ();
 		if (options.Count < 3) {
-			options.AddRange (DataManager.LoadedWords ().Where (m => m.chinese != word.chinese && m.pinyin != word.pinyin && !options.Contains (m.pinyin)).Select (m => m.pinyin).Distinct ().Take (3 - options.Count).ToList ());
+			Util.TopUpFromLoadedWords (options, 3 - options.Count, m => m.chinese != word.chinese && m.pinyin != word.pinyin, m => m.pinyin);
 		}
 		Util.Shuffle<string> (options);
 		textA.text = options [0];

@@ -53,7 +53,7 @@ public class BasicTranslationQuestion : TestQuestion
 		// other loaded words.
 		List<string> options = LessonScreen.currentWords.Where (m => m != word && m.chinese != word.chinese && m.firstEnglish != word.firstEnglish).Select (m => m.firstEnglish).Distinct ().ToList ();
 		if (options.Count < 3) {
-			options.AddRange (DataManager.LoadedWords ().Where (m => m.chinese != word.chinese && m.firstEnglish != word.firstEnglish && !options.Contains (m.firstEnglish)).Select (m => m.firstEnglish).Distinct ().Take (3 - options.Count).ToList ());
+			Util.TopUpFromLoadedWords (options, 3 - options.Count, m => m.chinese != word.chinese && m.firstEnglish != word.firstEnglish, m => m.firstEnglish);
 		}
 		Util.Shuffle<string> (options);
 		textA.text = options [0];

@@ -65,13 +65,7 @@ public class QuestionPinyin : QuizQuestion
         }
         // A level with too few readings of that length falls back to any other loaded reading.
         if (others.Count < 2) {
-            var y = DataManager.LoadedWords()
-                                   .Where(w => !others.Contains(w.pinyin) && !w.pinyin.Equals(word.pinyin))
-                                   .Select(w => w.pinyin)
-                                   .Distinct()
-                                   .ToList();
-            y.Shuffle();
-            others.AddRange(y.Take(2 - others.Count));
+            Util.TopUpFromLoadedWords(others, 2 - others.Count, w => !w.pinyin.Equals(word.pinyin), w => w.pinyin);
         }
 
         others.Shuffle();

@@ -48,13 +48,7 @@ public class QuestionTranslation : QuizQuestion
                                     .Distinct()
                                     .ToList();
         if (others.Count < 2) {
-            var x = DataManager.LoadedWords()
-                                   .Where(m => m.chinese != card.word.chinese && m.firstEnglish != card.word.firstEnglish && !others.Contains(m.firstEnglish))
-                                   .Select(m => m.firstEnglish)
-                                   .Distinct()
-                                   .ToList();
-            x.Shuffle();
-            others.AddRange(x.Take(2 - others.Count));
+            Util.TopUpFromLoadedWords(others, 2 - others.Count, m => m.chinese != card.word.chinese && m.firstEnglish != card.word.firstEnglish, m => m.firstEnglish);
         }
         others.Shuffle();
         // Get options
