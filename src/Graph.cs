@@ -94,16 +94,12 @@ public class Graph : MonoBehaviour
         words = new int[numDays];
         labels = new string[numDays];
 
-        int today = 0;
         Session current = null;
         int weekday = 0;
 
         current = Controller.currentSession;
         if (current == null) return;
 
-        // Day of year of the first shown day, wrapped into 0..364; with 7 days and a start on day
-        // 3 this gives 362.
-        today = (current.startTime.DayOfYear + 365 - (numDays - 1)) % 365;
         // Double modulo keeps the weekday in 0..6 because C# % can return a negative value, e.g.
         // Monday (1) minus 6 gives -5, then 2 (Tue).
         weekday = ((((int)current.startTime.DayOfWeek - (numDays - 1)) % 7) + 7) % 7;
