@@ -1,4 +1,4 @@
-// Jobs 5, 6 and 10: the dashboard's widgets and level skip, lesson setup, and a revision lesson.
+// The dashboard's widgets and level skip, lesson setup, and a revision lesson.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -336,7 +336,7 @@ public class DashboardAndSetupTests : AppTest
 		Assert.Empty(NewLessons(1));
 	}
 
-	/// <summary>Issue 9 mend 2: a new user's lesson setup keeps its count buttons off.</summary>
+	/// <summary>A new user's lesson setup keeps its count buttons off.</summary>
 	[Fact]
 	public void NewUserKeepsTheDefaultCount()
 	{

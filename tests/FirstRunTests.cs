@@ -1,4 +1,4 @@
-// Jobs 3 and 4 of issue 10: the first-run choice and the placement test.
+// The first-run choice and the placement test.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 7 and 8: the learn screen's cards and the quick quiz, on a lesson started through the lesson setup.
+// The learn screen's cards and the quick quiz, on a lesson started through the lesson setup.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -50,7 +50,7 @@ public class LessonAndQuizTests : AppTest
 
 	JsonNode ServerLesson() => ServerUser(2)["sessions"].AsArray().SelectMany(s => s["lessons"].AsArray()).Last();
 
-	/// <summary>Job 7: a click flips a card and plays its word's clip from the bucket; a second click closes it; info shows the word.</summary>
+	/// <summary>A click flips a card and plays its word's clip from the bucket; a second click closes it; info shows the word.</summary>
 	[Fact]
 	public void FlipPlaysWordAudioAndInfoShowsWord()
 	{
@@ -274,7 +274,7 @@ public class LessonAndQuizTests : AppTest
 
 	static readonly KeyCode[] answerKeys = { KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.RightArrow };
 
-	/// <summary>Job 8: two questions a card for five cards, answered by arrow keys and buttons, stats sent, blocks and results shown.</summary>
+	/// <summary>Two questions a card for five cards, answered by arrow keys and buttons, stats sent, blocks and results shown.</summary>
 	[Fact]
 	public void QuizAnsweredByKeysAndButtons()
 	{

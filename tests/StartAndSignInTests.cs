@@ -1,4 +1,4 @@
-// Jobs 1 and 2 of issue 10: the course data load and its cache; sign-in, the session and log out.
+// The course data load and its cache; sign-in, the session and log out.
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
