@@ -175,7 +175,7 @@ public class AudioListTest : MonoBehaviour
 
 		// Integer division gives the status class, e.g. 404 / 100 = 4. Any class but 2 counts as
 		// missing, 0 (no response arrived) among them.
-		long httpResponseCategory = (long)(www.responseCode / 100);
+		long httpResponseCategory = www.responseCode / 100;
 		if (httpResponseCategory != 2)
 		{
 			OnFinished(false);
