@@ -247,14 +247,14 @@ public class User {
     /// seen.
     /// </summary>
     public bool IsSentenceNearTestable(SentenceData sentenceData, int level) {
-        bool missed = true;
+        bool missAllowed = true;
         foreach (int wordID in sentenceData.words) {
             WordData wordData = DataManager.GetWordData(wordID);
 
             if ((wordData.level < level) || (seenWords.ContainsKey(wordID))) {
                 continue;
-            } else if (missed) {
-                missed = false; // let's see what else we are missing before we consider this candidate
+            } else if (missAllowed) {
+                missAllowed = false; // let's see what else we are missing before we consider this candidate
             } else {
                 return false;
             }

@@ -30,8 +30,8 @@ public class WrittenPinyinOrderQuestion : TestQuestion
 		pinyinDisplayA.gameObject.SetActive (intro);
 
 		var chunks = new List<WordOrdering.WOChunk>();
-		List<Chunk> check = sentence.chunks.Where(c => !string.IsNullOrEmpty(c.pinyin)).OrderBy(c => c.chineseIndex).ToList();
-		foreach (Chunk c in check) {
+		List<Chunk> pinyinChunks = sentence.chunks.Where(c => !string.IsNullOrEmpty(c.pinyin)).OrderBy(c => c.chineseIndex).ToList();
+		foreach (Chunk c in pinyinChunks) {
 			string pinyinLabel = c.pinyin;
 			bool unTestable = !c.testable;
 			// Untestable chunks get id -1 and never enter idTable.
