@@ -82,7 +82,7 @@ public class AudioSourceTest : MonoBehaviour
 		yield return www.SendWebRequest();
 
 		// Integer division gives the status class; only a 2xx response goes on to decode the clip.
-		long httpResponseCategory = (long)(www.responseCode / 100);
+		long httpResponseCategory = www.responseCode / 100;
 
 		if (!string.IsNullOrEmpty(www.error))
 		{

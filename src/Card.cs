@@ -32,7 +32,7 @@ public class Card : Reorderable, IPointerClickHandler {
 
 	public Word word { get; private set; }
 
-	bool current = true;
+	bool shadowShown = true;
 	/// <summary>
 	/// Turning interaction off also turns the card face up and stops the CanvasGroup from taking
 	/// clicks or drops.
@@ -100,9 +100,9 @@ public class Card : Reorderable, IPointerClickHandler {
 	/// </summary>
 	bool hasShadow { get { return isFlipped || isMoving || isBeingDragged || isFlipping; } }
 	void CheckShadow() {
-		// current caches the last shadow state, so a fade is started only when the state changes
+		// shadowShown caches the last shadow state, so a fade is started only when the state changes
 		// rather than on every setter call.
-		if (hasShadow != current) {
+		if (hasShadow != shadowShown) {
 			// Coroutines cannot start on an inactive object, so in that case the alpha is set at
 			// once.
 			if (isActiveAndEnabled) {
@@ -110,7 +110,7 @@ public class Card : Reorderable, IPointerClickHandler {
 			} else {
 				shadow.color = new Color(1, 1, 1, hasShadow ? 1 : 0);
 			}
-			current = hasShadow;
+			shadowShown = hasShadow;
 		}
 	}
 

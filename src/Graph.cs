@@ -62,7 +62,7 @@ public class Graph : MonoBehaviour
         int maxValue = Mathf.Max(Mathf.Max(sizeValues), Mathf.Max(scoreValues), numDivisions * 10);
 
         // Determine value of each division
-        float miniDivVal = (float)maxValue / (float)numDivisions;
+        float miniDivVal = (float)maxValue / numDivisions;
         // Rounds each division up to a multiple of 10, e.g. max 73 over 5 divisions gives 14.6,
         // then 20.
         int divVal = Mathf.CeilToInt(miniDivVal / 10) * 10;
@@ -156,7 +156,7 @@ public class Graph : MonoBehaviour
         var ratios = new float[values.Length];
         for (int i = 0; i < values.Length; i++)
         {
-            ratios[i] = (float)values[i] / (float)max;
+            ratios[i] = (float)values[i] / max;
         }
 
         // Draw lines

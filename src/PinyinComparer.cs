@@ -173,13 +173,13 @@ public static class PinyinComparer
     }
 
     //aggregate function that errs if more than one vowel is accented
-    private static int AggregateAccent(int a1, int a2)
+    private static int AggregateAccent(int accentSoFar, int nextAccent)
     {
         // Once -1 appears it stays -1 to the end. For example, [0,3,0] gives 3 and [1,3] gives -1.
-        if (a1 == -1 || a2 == -1) { return -1; }
-        if (a1 == 0 && a2 == 0) { return 0; }
-        if (a1 == 0 && a2 > 0) { return a2; }
-        if (a2 == 0 && a1 > 0) { return a1; }
+        if (accentSoFar == -1 || nextAccent == -1) { return -1; }
+        if (accentSoFar == 0 && nextAccent == 0) { return 0; }
+        if (accentSoFar == 0 && nextAccent > 0) { return nextAccent; }
+        if (nextAccent == 0 && accentSoFar > 0) { return accentSoFar; }
         return -1;
     }
 
@@ -187,7 +187,7 @@ public static class PinyinComparer
 
     #region Logic
 
-    //part 1. shift all tone marks in the range (entire input)
+    //shift all tone marks in the range (entire input)
     public static string AlternateTones(string pinyin, int targetChanges)
     {
         bool firstGroupVowel;

@@ -55,13 +55,13 @@ public class QuestionPinyin : QuizQuestion
         if (others.Count < 2) {
             // Falls back to every loaded word when the lesson gives fewer than two distinct
             // distractors, skipping readings already picked.
-            var x = DataManager.LoadedWords()
+            var loadedOthers = DataManager.LoadedWords()
                                    .Where(w => w != word && !others.Contains(w.pinyin) && w.numChars == numChars && word.level == w.level && !w.pinyin.Equals(word.pinyin))
                                    .Select(w => w.pinyin)
                                    .Distinct()
                                    .ToList();
-            x.Shuffle();
-            others.AddRange(x.Take(2));
+            loadedOthers.Shuffle();
+            others.AddRange(loadedOthers.Take(2));
         }
         // A level with too few readings of that length falls back to any other loaded reading.
         if (others.Count < 2) {
@@ -74,12 +74,12 @@ public class QuestionPinyin : QuizQuestion
         // With fewer than two distractors the loop below throws on others[d++]; this only logs
         // details first.
         if(others.Count < 2) {
-            var sb = string.Empty;
-            sb += "Others Too Small\n";
-            sb += "Others Count: " + others.Count + '\n';
-            sb += "Word: " + word.chinese + '\n';
-            sb += "numChars: " + numChars + '\n';
-            Debug.LogError(sb);
+            var message = string.Empty;
+            message += "Others Too Small\n";
+            message += "Others Count: " + others.Count + '\n';
+            message += "Word: " + word.chinese + '\n';
+            message += "numChars: " + numChars + '\n';
+            Debug.LogError(message);
         }
 
         var d = 0;
