@@ -98,16 +98,16 @@ public class FirstTimeTest : MonoBehaviour
     [SerializeField]
     private Controller controller;
 
-    private bool _f = false;
+    private bool _flipped = false;
     /// <summary>
     /// Setting this also shows or hides the revealed correct-answer text.
     /// </summary>
     private bool flipped
     {
-        get => _f;
+        get => _flipped;
         set
         {
-            _f = value;
+            _flipped = value;
             answerText.gameObject.SetActive(flipped);
         }
     }

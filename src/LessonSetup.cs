@@ -109,9 +109,9 @@ public class LessonSetup : MonoBehaviour {
             Refresh();
 
             // Users for whom newUser is set keep the default count.
-            bool notDefaultUser = !Controller.newUser;
-            countUp.interactable = notDefaultUser;
-            countDown.interactable = notDefaultUser;
+            bool notNewUser = !Controller.newUser;
+            countUp.interactable = notNewUser;
+            countDown.interactable = notNewUser;
 
             startButtonObject.SetActive(true);
             loadingObject.SetActive(false);
@@ -240,9 +240,9 @@ public class LessonSetup : MonoBehaviour {
         StartCoroutine(OpenLessonRoutine(wordList.Take(count), addRevisionWords ? rWordList.Take(rCount) : null));
     }
 
-    private IEnumerator OpenLessonRoutine(IEnumerable<WordData> newWordIds, IEnumerable<WordData> revisionWordIds) {
-        IEnumerable<WordData> wordIds =
-            revisionWordIds != null ? newWordIds.Union(revisionWordIds) : newWordIds;
+    private IEnumerator OpenLessonRoutine(IEnumerable<WordData> newWords, IEnumerable<WordData> revisionWords) {
+        IEnumerable<WordData> chosenWords =
+            revisionWords != null ? newWords.Union(revisionWords) : newWords;
 
         group.interactable = false;
 
@@ -254,29 +254,29 @@ public class LessonSetup : MonoBehaviour {
             Controller.currentUser,
             Controller.currentSession,
             level,
-            newWordIds.Count(),
-            revisionWordIds == null ? 0 : revisionWordIds.Count(),
+            newWords.Count(),
+            revisionWords == null ? 0 : revisionWords.Count(),
             () => { finished = true; }
         );
         yield return new WaitUntil(() => finished);
 
         List<WordData> excessWords = new List<WordData>();
         // Up to three random words of each length 1 to 3 characters are loaded as well. They are
-        // not given cards, since only wordIds pass the filter in the callback.
+        // not given cards, since only chosenWords pass the filter in the callback.
         for (int numChars = 1; numChars < 4; numChars++) {
             var ws = DataManager.WordsAtLevel(level).Where(w => w.numChars == numChars).ToList();
             Util.Shuffle(ws);
             excessWords.AddRange(ws.Take(3));
         }
 
-        var wordsToLoad = wordIds.Union(excessWords).Select(w => w.id);
+        var wordsToLoad = chosenWords.Union(excessWords).Select(w => w.id);
 
         finished = false;
         List<Word> wordsForLesson = new List<Word>();
         DataManager.LoadWords(wordsToLoad,
             words => {
                 foreach (var word in words) {
-                    if (wordIds.Any(w => w.id == word.id)) {
+                    if (chosenWords.Any(w => w.id == word.id)) {
                         wordsForLesson.Add(word);
                     }
                 }

@@ -51,9 +51,9 @@ public class UnityCML<T>: CMLBase<T> where T : CMLDataBase,  new() {
 	// Return true on sucessful load
 	public virtual bool LoadFile(string filename) {
 		// filename is a path under a Resources folder, without the extension.
-		TextAsset tb = (TextAsset)Resources.Load(filename, typeof(TextAsset));
-		if(null != tb) {
-			return Parse(tb.text);
+		TextAsset textAsset = (TextAsset)Resources.Load(filename, typeof(TextAsset));
+		if(null != textAsset) {
+			return Parse(textAsset.text);
 		}
 		return false;
 	}
