@@ -17,7 +17,7 @@ public class AudioManager : MonoBehaviour
 	private AudioClip _c;
 	private bool wasPlaying;
 	// Counts SetTarget calls, so a clip that arrives after a newer target's is ignored.
-	private int target;
+	private int targetCount;
 
 	private AudioClip clip
 	{
@@ -60,11 +60,11 @@ public class AudioManager : MonoBehaviour
 		// Clearing first keeps the old clip from playing while the new one loads.
 		Stop();
 		Clear();
-		int t = ++target;
+		int thisTarget = ++targetCount;
 
 		AudioStreamer.GetClipForWord(word, (clip) => {
 			// A null result leaves the controls disabled.
-			if(clip != null && t == target)
+			if(clip != null && thisTarget == targetCount)
 			{
 				SetClip(clip, autoPlay);
 			}
@@ -75,10 +75,10 @@ public class AudioManager : MonoBehaviour
 	{
 		Stop();
 		Clear();
-		int t = ++target;
+		int thisTarget = ++targetCount;
 
 		AudioStreamer.GetClipForSentence(sentence, (clip) => {
-			if(clip != null && t == target)
+			if(clip != null && thisTarget == targetCount)
 			{
 				SetClip(clip, autoPlay);
 			}
@@ -156,8 +156,7 @@ public class AudioManager : MonoBehaviour
 			{
 				// Held at least at 0.1 so the bar is visible as soon as playback starts; clip is
 				// non-null here because playback only starts through Play.
-				float val = Mathf.Max(0.1f, source.time / clip.length);
-				slider.value = val;
+				slider.value = Mathf.Max(0.1f, source.time / clip.length);
 			}
 		}
 		else if (wasPlaying)

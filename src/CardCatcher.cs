@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 /// arrives alone.
 /// </summary>
 public abstract class CardCatcher : MonoBehaviour, IDropHandler {
-	protected abstract void Drop(IEnumerable<Card> card);
+	protected abstract void Drop(IEnumerable<Card> cards);
 	public void OnDrop(PointerEventData eventData) {
 		if(Reorderable.draggedObj != null && Reorderable.draggedObj is Card) {
 			// Setting this tells the dragged card in OnEndDrag that the drop was caught.

@@ -27,7 +27,7 @@ public class ProgressBar : MonoBehaviour
         totalTextB.text = total.ToString();
 
         // A zero total makes these NaN or infinite fills.
-        learningBar.fillAmount = (float)learning / (float)total;
-        learnedBar.fillAmount = (float)learned / (float)total;
+        learningBar.fillAmount = (float)learning / total;
+        learnedBar.fillAmount = (float)learned / total;
     }
 }

@@ -67,13 +67,13 @@ public class QuickQuiz : MonoBehaviour
 
     [SerializeField] private Progress progress;
 
-    private bool _f = false;
+    private bool _flipped = false;
     private bool flipped
     {
-        get { return _f; }
+        get { return _flipped; }
         set
         {
-            _f = value;
+            _flipped = value;
             upcomingChineseA.gameObject.SetActive(!flipped);
             upcomingChineseB.gameObject.SetActive(flipped);
             upcomingTranslation.gameObject.SetActive(flipped);
@@ -168,24 +168,21 @@ public class QuickQuiz : MonoBehaviour
 
         foreach (var c in cards) {
             c.StartQuiz();
-            // Each card gets two of the three question types; r picks the type left out, so 5
+            // Each card gets two of the three question types; leftOut picks the type left out, so 5
             // cards give 10 questions.
-            var r = Random.Range(0, 3);
+            var leftOut = Random.Range(0, 3);
             if (c.word.particle) {
                 // Particles always skip the translation question.
-                r = 2;
+                leftOut = 2;
             }
-            if (r != 0) {
-                var p = new QuestionPinyin(c);
-                quiz.Add(p);
+            if (leftOut != 0) {
+                quiz.Add(new QuestionPinyin(c));
             }
-            if (r != 1) {
-                var t = new QuestionTone(c);
-                quiz.Add(t);
+            if (leftOut != 1) {
+                quiz.Add(new QuestionTone(c));
             }
-            if (r != 2) {
-                var tr = new QuestionTranslation(c);
-                quiz.Add(tr);
+            if (leftOut != 2) {
+                quiz.Add(new QuestionTranslation(c));
             }
         }
         // The pile is emptied after its cards are copied to the local list.
@@ -264,10 +261,10 @@ public class QuickQuiz : MonoBehaviour
     }
 
     private void UpdateButtons() {
-        var q = curr.GetOptions(correctAnswer, intro);
-        textA.text = q[0];
-        textB.text = q[1];
-        textC.text = q[2];
+        var options = curr.GetOptions(correctAnswer, intro);
+        textA.text = options[0];
+        textB.text = options[1];
+        textC.text = options[2];
     }
     
     private void UpdateText() {
@@ -306,8 +303,7 @@ public class QuickQuiz : MonoBehaviour
         known.Init(numKnown);
         // Counts the remaining questions after the current one, capped at three blocks; this goes
         // negative at the end of the quiz.
-        var n = Mathf.Min(total - (numUnknown + numKnown + 1), 3);
-        upcoming.Init(n);
+        upcoming.Init(Mathf.Min(total - (numUnknown + numKnown + 1), 3));
     }
 
     public void EndQuiz() {
@@ -324,23 +320,20 @@ public class QuickQuiz : MonoBehaviour
         unknownChinese.gameObject.SetActive(false);
         knownChinese.gameObject.SetActive(false);
 
-        var correct = numKnown;
-        var tot = total;
-
         // Integer counts are cast so the ratio is fractional; 3 of 4 gives 0.75 and earns "Nice
         // Job".
-        var r = (float)numKnown / (float)total;
+        var score = (float)numKnown / total;
 
         var text = string.Empty;
-        if(r == 1) {
+        if(score == 1) {
             text += "Congratulations! ";
-        }else if (r >= 0.75f) {
+        }else if (score >= 0.75f) {
             text += "Nice Job! ";
         }
-        text += "You answered " + correct + " out of " + tot + " questions correctly.";
+        text += "You answered " + numKnown + " out of " + total + " questions correctly.";
 
         // Scores of 40 percent or less add a hint to practise more.
-        if (r <= 0.4f) {
+        if (score <= 0.4f) {
             text += "\nYou can improve your score by practicing the words more in the <color=#FFC31A>Learn Screen</color>";
         }
 

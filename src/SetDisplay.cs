@@ -130,8 +130,7 @@ public class SetDisplay : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
             buttRect.anchorMin = new Vector2(0f, slide - 1f);
             // The action button is hidden only when fully closed.
             openButton.SetActive(!(slide == 0));
-            Vector2 curPos = Vector2.Lerp(memClosedPos, memOpenPos, slide);
-            memorisedRect.anchoredPosition = curPos;
+            memorisedRect.anchoredPosition = Vector2.Lerp(memClosedPos, memOpenPos, slide);
         }
     }
 
@@ -264,9 +263,9 @@ public class SetDisplay : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
         // Guarding on learning keeps total from being 0 in the divisions.
         if (learning > 0)
         {
-            float frontAmt = ((float)learning / (float)total);
-            float backAmt = ((float)learned / (float)total);
-            float memAmt = ((float)memorised / (float)total);
+            float frontAmt = ((float)learning / total);
+            float backAmt = ((float)learned / total);
+            float memAmt = ((float)memorised / total);
             learntArc.fillAmount = backAmt;
             learningArc.fillAmount = frontAmt;
             memorisedArc.fillAmount = memAmt;
