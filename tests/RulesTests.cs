@@ -8,7 +8,7 @@ using System.Text.Json.Nodes;
 using JSONSharp;
 using JSONSharp.Collections;
 using JSONSharp.Values;
-using SELLARIO;
+using MBS;
 using Xunit;
 
 public class RulesTests : AppTest

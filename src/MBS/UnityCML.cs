@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace SELLARIO {
+namespace MBS {
 
 #region UnityCML
 
@@ -47,7 +47,7 @@ public class UnityCML<T>: CMLBase<T> where T : CMLDataBase,  new() {
 		return Parse(config_file);
 	}
 
-	// Load SELLARIO CML file from Unity's built in file/resource loader
+	// Load MBS CML file from Unity's built in file/resource loader
 	// Return true on sucessful load
 	public virtual bool LoadFile(string filename) {
 		// filename is a path under a Resources folder, without the extension.

@@ -1,8 +1,8 @@
-// Stand-in for SELLARIO's CML base (CMLBase, CMLDataBase, CMLData): records kept one a line as "key=value" pairs separated by ';'.
+// Stand-in for the CML base of namespace MBS (CMLBase, CMLDataBase, CMLData): records kept one a line as "key=value" pairs separated by ';'.
 using System.Collections.Generic;
 using System.Text;
 
-namespace SELLARIO
+namespace MBS
 {
 	/// <summary>A list of records that reads and writes its text form, one record a line.</summary>
 	public class CMLBase<T> where T : CMLDataBase, new()
