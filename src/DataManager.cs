@@ -228,7 +228,7 @@ public class DataManager : MonoBehaviour {
 	private static IEnumerator GetGroupRoutine(int id, Action<Group> callback) {
 		var info = new Dictionary<string, JSONValue>() {
 			{"id", new JSONNumberValue(id)}
-		};;
+		};
 		var request = APIInterface.CreateRequest("get", "group", info);
 		JSONNode data = null;
 		yield return APIInterface.RequestRoutine(request, (d) => data = d, Error);
@@ -670,7 +670,7 @@ public class DataManager : MonoBehaviour {
 		callback();
 	}
 	
-	private static void WordsFromFile() {;
+	private static void WordsFromFile() {
 		var data = JSONNode.LoadFromFile(cachePath + "words.json");
 		foreach(var wordData in data.Childs) {
 			var id = wordData["id"].AsInt;
@@ -712,7 +712,7 @@ public class DataManager : MonoBehaviour {
 			var id = sentenceData["id"].AsInt;
 			var level = sentenceData["level"].AsInt;
 			var wordIds = sentenceData["wordIds"].Childs.Select(w => w.AsInt);
-			var sentenceDataPoint = new SentenceData(id, level, wordIds);;
+			var sentenceDataPoint = new SentenceData(id, level, wordIds);
 			// Sentence lists are grouped by level in file order, like wordIds.
 			if(!sentenceIds.ContainsKey(level))
 				sentenceIds.Add(level, new List<SentenceData>());
@@ -729,7 +729,7 @@ public class DataManager : MonoBehaviour {
 				var id = sentenceData["id"].AsInt;
 				var level = sentenceData["level"].AsInt;
 				var wordIds = sentenceData["wordIds"].Childs.Select(w => w.AsInt);
-				var sentenceDataPoint = new SentenceData(id, level, wordIds);;
+				var sentenceDataPoint = new SentenceData(id, level, wordIds);
 				if(!sentenceIds.ContainsKey(level))
 					sentenceIds.Add(level, new List<SentenceData>());
 				sentenceIds[level].Add(sentenceDataPoint);

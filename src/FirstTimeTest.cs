@@ -98,16 +98,16 @@ public class FirstTimeTest : MonoBehaviour
     [SerializeField]
     private Controller controller;
 
-    private bool _flipped = false;
+    private bool _f = false;
     /// <summary>
     /// Setting this also shows or hides the revealed correct-answer text.
     /// </summary>
     private bool flipped
     {
-        get => _flipped;
+        get => _f;
         set
         {
-            _flipped = value;
+            _f = value;
             answerText.gameObject.SetActive(flipped);
         }
     }

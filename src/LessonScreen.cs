@@ -400,7 +400,7 @@ public class LessonScreen : CardCatcher {
         }
     }
 
-    protected override void Drop(IEnumerable<Card> card) {
+    protected override void Drop(IEnumerable<Card> cards) {
         // This clears the drop flag and moves no cards.
         Reorderable.dropped = false;
     }

@@ -15,7 +15,7 @@ public class Progress : MonoBehaviour
         totalLabel.text = total.ToString();
 
         // A total of 0 gives NaN or infinity, since float division does not throw.
-        var r = (float)count / (float)total;
+        var r = (float)count / total;
 
         barImage.fillAmount = r;
     }

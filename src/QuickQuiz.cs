@@ -67,13 +67,13 @@ public class QuickQuiz : MonoBehaviour
 
     [SerializeField] private Progress progress;
 
-    private bool _flipped = false;
+    private bool _f = false;
     private bool flipped
     {
-        get { return _flipped; }
+        get { return _f; }
         set
         {
-            _flipped = value;
+            _f = value;
             upcomingChineseA.gameObject.SetActive(!flipped);
             upcomingChineseB.gameObject.SetActive(flipped);
             upcomingTranslation.gameObject.SetActive(flipped);

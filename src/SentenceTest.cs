@@ -488,7 +488,7 @@ public class SentenceTest : MonoBehaviour {
                     // timesTested is at least 1 here because an entry exists only after an answer.
                     // Three tries give 1.0, 0.67 or 0.33, so each correct count maps to its own
                     // band.
-                    float percentage = (float)result.timesCorrect / (float)result.timesTested;
+                    float percentage = (float)result.timesCorrect / result.timesTested;
                     
                     int score;
 

@@ -37,7 +37,7 @@ public class TestResult : MonoBehaviour {
             correct.text = numCorrect.ToString();
             incorrect.text = numIncorrect.ToString();
 
-            float scorePerc = (float)numCorrect / (float)(numCorrect + numIncorrect);
+            float scorePerc = (float)numCorrect / (numCorrect + numIncorrect);
 
             // Rounds down, so 2 of 3 shows 66%.
             int percInt = (int)(scorePerc * 100);

@@ -131,7 +131,7 @@ namespace UnityEngine.UI
                     {
                         // Runs from 0 for the first child to 1 for the last; with 3 children it is
                         // 0, 0.5 and 1.
-                        float lerp = (float)i / (float)(rectChildren.Count - 1);
+                        float lerp = (float)i / (rectChildren.Count - 1);
                         RectTransform child = rectChildren[i];
 
                         SetChildAlongAxis(child, axis, Mathf.Lerp(startPos, endPos, lerp), Mathf.Lerp(bottomSize, topSize, lerp));
@@ -185,7 +185,7 @@ namespace UnityEngine.UI
                 {
                     for (int i = 0; i < rectChildren.Count; i++)
                     {
-                        float lerp = (float)i / (float)(rectChildren.Count - 1);
+                        float lerp = (float)i / (rectChildren.Count - 1);
                         RectTransform child = rectChildren[i];
 
                         SetChildAlongAxis(child, axis, Mathf.Lerp(startPos, endPos, lerp), Mathf.Lerp(bottomSize, topSize, lerp));
